@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class LocalizationData
+{
+	public LocalizationItem[] items;
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class QuitGameScript : MonoBehaviour {
+  private PauseMenu pauseMenu;
+  private LevelCompleteScript lvlComplete;
+
+  void Start() {
+    pauseMenu = FindObjectOfType<PauseMenu>();
+    lvlComplete = LevelCompleteScript.instance;
+  }
+
+  void Update() {
+    if (Input.GetKeyDown(KeyCode.Escape)) { 
+      if (pauseMenu && (lvlComplete == null || !lvlComplete.isCompleted)) {
+        if (!PauseMenu.isPaused()) {
+          pauseMenu.Pause (false);
+        } else {
+          pauseMenu.GoToMenu ();
+        }
+      } else if (SceneManager.GetActiveScene().buildIndex == 1) {
+        Application.Quit();
+      } else {
+        ChangeScene c = FindObjectOfType<ChangeScene>();
+        c.ChangeToScene(1);
+      }
+    }
+  }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class ScaleCamera : MonoBehaviour {
+  // Use this for initialization
+  void Start() {
+    
+  }
+}
