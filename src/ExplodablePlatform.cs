@@ -12,6 +12,13 @@ public class ExplodablePlatform : MonoBehaviour {
 	void Start () {
         explosionColl = GetComponent<CircleCollider2D>();
         rend = GetComponent<SpriteRenderer>();
+
+        PlayController controller = FindObjectOfType<PlayController>();
+        controller.RegisterListener(delegate (bool isPlaying) {
+            if(!isPlaying) {
+                reset();
+            }
+        });
     }
 	
 	// Update is called once per frame
@@ -35,7 +42,8 @@ public class ExplodablePlatform : MonoBehaviour {
             Collider2D[] other = Physics2D.OverlapCircleAll(gameObject.transform.position, radius);
             for (int i = 0; i < other.Length; i++) {
                 if (other[i].tag == "Ball") {
-                    
+                    Vector2 away = other[i].transform.position - transform.position;
+                    other[i].attachedRigidbody.AddForce(away.normalized * power, ForceMode2D.Impulse);
                 }
             }
         }

@@ -1,0 +1,312 @@
+// The editor's part: the scenes, prefabs and Resources assets that Unity would load, with every
+// script placed and wired as the editor would (serialized fields, button listeners, tags, layers,
+// and components added in the Start order the scripts need). Art is blank placeholders and clips
+// are silent.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+
+public static class Scenes {
+    const int LayerDraggable = 17, LayerMagnet = 9;
+    static GameObject cameraPrefab, pauseMenuPrefab, levelCompletePrefab, audioManagerPrefab, dialogManagerPrefab, sparklesPrefab, hintParticlesPrefab;
+
+    public static void Register() {
+        LayerMask.names["Magnet"] = LayerMagnet;
+        Prefabs();
+        Engine.AddScene(Constants.SCENE_LANDING_PAGE, "LandingPage", LandingPage);
+        Engine.AddScene(Constants.SCENE_EPISODE_SELECTOR, "EpisodeSelector", EpisodeSelectorScene);
+        Engine.AddScene(Constants.SCENE_LEVEL_SELECTOR, "LevelSelector", LevelSelector);
+        for (int i = 4; i <= 22; i++) {
+            int index = i;
+            Engine.AddScene(index, "Level" + index, () => Level(index));
+        }
+    }
+
+    static GameObject Make(string name, float x = 0, float y = 0, Transform parent = null, params Type[] types) {
+        var g = new GameObject(name, types.Where(t => t == typeof(RectTransform)).ToArray());
+        if (parent != null) g.transform.SetParent(parent, false);
+        g.transform.localPosition = new Vector3(x, y);
+        foreach (Type type in types.Where(t => t != typeof(RectTransform))) g.AddComponent(type);
+        return g;
+    }
+
+    static GameObject Prefab(string name, params Type[] types) {
+        var g = Engine.Asset(new GameObject(name));
+        foreach (Type type in types) g.AddComponent(type);
+        return g;
+    }
+
+    // What the editor stores in a serialized private field.
+    static void Set(object script, string field, object value) =>
+        script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(script, value);
+
+    static Sprite Art(string name, float width = 1, float height = 1) =>
+        Sprite.Create(new Texture2D((int)(width * 100), (int)(height * 100)) { name = name }, new Rect(0, 0, width * 100, height * 100), new Vector2(0.5f, 0.5f), 100);
+
+    static AudioClip Clip(string name, float seconds = 1) => AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
+
+    static Button Button(string name, Transform parent, Action onClick) {
+        var button = Make(name, 0, 0, parent, typeof(Image), typeof(Button)).GetComponent<Button>();
+        button.onClick.AddListener(() => onClick());
+        return button;
+    }
+
+    static ParticleSystem Particles(GameObject g, float duration, bool loop) {
+        var particles = g.AddComponent<ParticleSystem>();
+        ParticleSystem.MainModule main = particles.main;
+        main.duration = duration;
+        main.loop = loop;
+        return particles;
+    }
+
+    static void Prefabs() {
+        cameraPrefab = Prefab("Main Camera", typeof(Camera), typeof(ScaleCamera));
+        cameraPrefab.tag = "MainCamera";
+        cameraPrefab.transform.position = new Vector3(0, 0, -10);
+
+        var episodeInfo = Prefab("EpisodeInfo", typeof(EpisodeInfo)).GetComponent<EpisodeInfo>();
+        episodeInfo.sectionsConfiguration = new List<Section> {
+            new Section { name = "Episode1", firstLvlIndex = 4, lastLvlIndex = 20, episodeNumber = 1, music = Clip("Episode 1 music", 120) },
+            new Section { name = "Episode2", firstLvlIndex = 21, lastLvlIndex = 22, episodeNumber = 2, music = Clip("Episode 2 music", 120), lvlIndexToPassToOpen = 20 },
+        };
+        Engine.AddResource("EpisodeInfo", episodeInfo.gameObject);
+        Engine.AddResource("Game Music", Prefab("Game Music", typeof(AudioSource), typeof(AudioSource), typeof(DoubleAudioSource), typeof(MyUnitySingleton)));
+
+        var pauseMenu = Prefab("PauseMenu", typeof(Canvas), typeof(PauseMenu)).GetComponent<PauseMenu>();
+        Transform menu = pauseMenu.transform;
+        pauseMenu.overlayMenu = Make("Overlay", 0, 0, menu);
+        Make("LevelName", 0, 0, pauseMenu.overlayMenu.transform, typeof(Text));
+        Button("Resume", pauseMenu.overlayMenu.transform, pauseMenu.Play);
+        Button("Menu", pauseMenu.overlayMenu.transform, pauseMenu.GoToMenu);
+        Button("Pause", menu, () => pauseMenu.Pause(false));
+        GameObject hintContainer = Make("HintButtonContainer", 0, 0, menu, typeof(DOTweenAnimation));
+        hintContainer.SetActive(false);
+        pauseMenu.hintsButton = Button("Hint", hintContainer.transform, pauseMenu.ShowRewardedAd);
+        pauseMenu.soundToggle = Make("Sound", 0, 0, menu, typeof(Toggle)).GetComponent<Toggle>();
+        pauseMenuPrefab = pauseMenu.gameObject;
+
+        var levelComplete = Prefab("LevelCompleteMenu", typeof(Animator), typeof(LevelCompleteMenu)).GetComponent<LevelCompleteMenu>();
+        Button("Next", levelComplete.transform, levelComplete.handleMenuNextLevel);
+        Button("Restart", levelComplete.transform, levelComplete.handleMenuRestartLevel);
+        Button("Selector", levelComplete.transform, levelComplete.handleMenuGoToSelector);
+        GameObject completeText = Make("LevelCompleteText", 0, 0, levelComplete.transform, typeof(SpriteRenderer), typeof(LevelCompleteText));
+        completeText.GetComponent<SpriteRenderer>().sprite = Art("level complete");
+        Set(completeText.GetComponent<LevelCompleteText>(), "language", new List<SystemLanguage> { SystemLanguage.German, SystemLanguage.French });
+        Set(completeText.GetComponent<LevelCompleteText>(), "images", new List<Sprite> { Art("level complete de"), Art("level complete fr") });
+        levelCompletePrefab = levelComplete.gameObject;
+
+        audioManagerPrefab = Prefab("AudioManager", typeof(AudioSource), typeof(AudioManager));
+
+        var dialogs = new List<GameObject>();
+        foreach (string name in new[] { "RateBetweenLevels", "RateAfterEpisode" }) {
+            GameObject dialog = Prefab(name, typeof(Canvas));
+            Button("Rate", dialog.transform, () => DialogManager.instance.openRateAppPage());
+            Button("Close", dialog.transform, () => DialogManager.instance.closeDialog());
+            dialogs.Add(dialog);
+        }
+        dialogManagerPrefab = Prefab("DialogManager", typeof(DialogManager));
+        dialogManagerPrefab.GetComponent<DialogManager>().dialogPrefabs = dialogs;
+
+        sparklesPrefab = Prefab("Sparkles");
+        Particles(sparklesPrefab, 0.5f, false);
+        hintParticlesPrefab = Prefab("HintParticles");
+        Particles(hintParticlesPrefab, 5, false);
+        hintParticlesPrefab.AddComponent<AudioSource>().clip = Clip("hint");
+    }
+
+    // Every menu starts with a PlayController: the menus read its episodeInfo.
+    static ChangeScene MenuFrame() {
+        Make("PlayController", 0, 0, null, typeof(PlayController));
+        var changeScene = Make("ChangeScene", 0, 0, null, typeof(Fading), typeof(ChangeScene)).GetComponent<ChangeScene>();
+        Make("QuitGame", 0, 0, null, typeof(QuitGameScript));
+        Set(Make("MainCamera", 0, 0, null, typeof(MainCamera)).GetComponent<MainCamera>(), "MainCameraPrefab", cameraPrefab);
+        Make("SceneMusic", 0, 0, null, typeof(SceneMusic));
+        return changeScene;
+    }
+
+    static void LandingPage() {
+        ChangeScene changeScene = MenuFrame();
+        Make("Title", 0, 5, null, typeof(Text), typeof(LocalizedText)).GetComponent<LocalizedText>().key = "title";
+        Button play = Button("Play", null, () => changeScene.ChangeToScene(Constants.SCENE_EPISODE_SELECTOR));
+        Make("PlayLabel", 0, 0, play.transform, typeof(Text), typeof(LocalizedText)).GetComponent<LocalizedText>().key = "play";
+
+        GameObject language = Make("DebugLanguage", 0, -6, null, typeof(DropDownList));
+        language.GetComponent<DropDownList>().Items = new[] { "English", "German", "French", "Japanese", "Finnish" }
+            .Select(id => new DropDownListItem(id, id)).ToList();
+        language.AddComponent<DebugLanguage>();
+
+        Make("MenuAnimationSounds", 0, 0, null, typeof(AudioSource), typeof(AudioSource), typeof(MenuAnimationSounds))
+            .GetComponent<MenuAnimationSounds>().audioSamples = new List<AudioClip> { Clip("whoosh", 0.5f), Clip("pop", 0.3f) };
+    }
+
+    static void EpisodeSelectorScene() {
+        MenuFrame();
+        float y = 3;
+        foreach (string name in new[] { "Episode1", "Episode2" }) {
+            GameObject episode = Make(name, 0, y -= 3, null, typeof(Image), typeof(Button), typeof(Animator));
+            Make("ProgressBar", 0, -1, episode.transform, typeof(RectTransform), typeof(Image)).GetComponent<RectTransform>().sizeDelta = new Vector2(400, 40);
+            Make("ProgressPercent", 0, 1, episode.transform, typeof(Text));
+            Make("CagedCount", 1, 1, episode.transform, typeof(Text));
+            var selector = episode.AddComponent<EpisodeSelector>();
+            selector.episodeName = name;
+            episode.GetComponent<Button>().onClick.AddListener(selector.OnClick);
+        }
+    }
+
+    static void LevelSelector() {
+        MenuFrame();
+        GameObject pages = Make("LevelMenu", 0, 0, null, typeof(HorizontalScrollSnap));
+        var scroll = pages.GetComponent<HorizontalScrollSnap>();
+        var levelMenu = pages.AddComponent<LevelMenu>();
+        levelMenu.pageTemplate = Make("PageTemplate", 0, 0, pages.transform);
+        levelMenu.buttonTemplate = Button("ButtonTemplate", null, () => { });
+        levelMenu.buttonTemplate.GetComponent<Image>().sprite = Art("level button");
+        Make("LevelNumber", 0, 0, levelMenu.buttonTemplate.transform, typeof(Text));
+        Make("Lock", 0, 0, levelMenu.buttonTemplate.transform, typeof(Image));
+        levelMenu.goldenSprite = Art("golden level button");
+        levelMenu.nextPageButton = Button("NextPage", null, scroll.NextScreen);
+        levelMenu.prevPageButton = Button("PreviousPage", null, scroll.PreviousScreen);
+        scroll.OnSelectionPageChangedEvent.AddListener(levelMenu.pageChanged);
+    }
+
+    // The level frame, the ball above the basket and a block, then each level's own objects.
+    static void Level(int index) {
+        Set(Make("MainCamera", 0, 0, null, typeof(MainCamera)).GetComponent<MainCamera>(), "MainCameraPrefab", cameraPrefab);
+        var persistent = Make("PersistentLevelObjects", 0, 0, null, typeof(PersistentLevelObjects)).GetComponent<PersistentLevelObjects>();
+        Set(persistent, "levelCompleteMenuPrefab", levelCompletePrefab);
+        Set(persistent, "pauseMenuPrefab", pauseMenuPrefab);
+        Set(persistent, "AudioManagerPrefab", audioManagerPrefab);
+        Set(persistent, "dialogManagerPrefab", dialogManagerPrefab);
+
+        GameObject controller = Make("PlayController", 0, 0, null, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(PlayController));
+        controller.layer = 2;
+        controller.GetComponent<SpriteRenderer>().sprite = Art("level background", 10.8f, 19.2f);
+        controller.GetComponent<BoxCollider2D>().size = new Vector2(10.8f, 19.2f);
+        controller.GetComponent<BoxCollider2D>().isTrigger = true;
+        Make("LevelCompleteScript", 0, 0, null, typeof(LevelCompleteScript)).GetComponent<LevelCompleteScript>().showRateDialog = index == 10;
+        Make("ChangeScene", 0, 0, null, typeof(Fading), typeof(ChangeScene));
+        Make("QuitGame", 0, 0, null, typeof(QuitGameScript));
+        GameObject fade = Make("FadeScreen", 0, 0, null, typeof(Animator));
+        var fadeScreen = fade.AddComponent<FadeScreen>();
+        fadeScreen.overlayHalfFade = Make("HalfFade", 0, 0, fade.transform, typeof(Image));
+        fadeScreen.overlayFullFade = Make("FullFade", 0, 0, fade.transform, typeof(Image));
+        Make("SceneMusic", 0, 0, null, typeof(SceneMusic));
+
+        GameObject ball = Make("Ball", 0, 6, null, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(Resetable));
+        ball.tag = "Ball";
+        ball.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
+        GameObject shine = Make("Shine", 0, 0, ball.transform);
+        Set(ball.AddComponent<Ball>(), "shineParticles", Particles(shine, 1, true));
+
+        GameObject basket = Make("Basket", 0, -7, null, typeof(BoxCollider2D), typeof(BasketScript));
+        basket.GetComponent<BoxCollider2D>().size = new Vector2(3, 2);
+        basket.GetComponent<BoxCollider2D>().isTrigger = true;
+        Make("Floor", 0, -1.5f, basket.transform, typeof(BoxCollider2D)).GetComponent<BoxCollider2D>().size = new Vector2(3, 1);
+
+        Block("Block", 3, 2);
+
+        switch (index) {
+            case 4:
+                GameObject background = Make("Background", 0, 0, null, typeof(SpriteRenderer), typeof(OffsetScroller), typeof(ScaleTexture), typeof(RendererSortingLayer));
+                background.transform.localScale = new Vector3(3, 2, 1);
+                background.GetComponent<OffsetScroller>().horizontalScrollSpeed = 0.1f;
+                Set(background.GetComponent<RendererSortingLayer>(), "sortingLayerName", "Background");
+                Set(background.GetComponent<RendererSortingLayer>(), "sortingOrder", -10);
+                break;
+            case 5:
+                Buddy("Buddy", 0, 2);
+                GameObject enemy = Buddy("Enemy", 1.5f, 1);
+                enemy.AddComponent<DOTweenPath>();
+                enemy.AddComponent<EnemyDodge>();
+                var eyes = enemy.AddComponent<EnemyEyeFollow>();
+                Set(eyes, "eyeBall", Make("Pupil", 0.2f, 0.2f, enemy.transform));
+                Set(eyes, "eyeBrow", Make("Eyebrow", 0.2f, 0.5f, enemy.transform));
+                GameObject magnet = Make("Magnet", 1.5f, 1, null, typeof(BoxCollider2D));
+                magnet.tag = "Magnet";
+                magnet.layer = LayerMagnet;
+                magnet.transform.rotation = Quaternion.Euler(0, 0, 90);
+                magnet.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 1.5f);
+                magnet.GetComponent<BoxCollider2D>().isTrigger = true;
+                break;
+            case 6:
+                GameObject crate = Make("Crate", 0, 0, null, typeof(SpriteRenderer), typeof(BoxCollider2D));
+                crate.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 1);
+                Particles(crate, 1, false);
+                var destructable = crate.AddComponent<Destructable>();
+                destructable.hitCount = 2;
+                destructable.explosionSound = Clip("explosion");
+                GameObject wall = Make("Wall", -4, 0, null, typeof(Animator), typeof(BoxCollider2D));
+                wall.GetComponent<BoxCollider2D>().size = new Vector2(1, 3);
+                var destructableWall = wall.AddComponent<DestructableWall>();
+                Set(destructableWall, "explosionParticles", Particles(Make("Explosion", 0, 0, wall.transform), 1, false));
+                ParticleSystem wallShine = Particles(Make("Shine", 0, 0, wall.transform), 2, true);
+                wallShine.Play();
+                Set(destructableWall, "shineParticles", wallShine);
+                Make("Explosive", -2, -2, null, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(ExplodablePlatform));
+                break;
+            case 7:
+                Make("Platform", -2, 0, null, typeof(BoxCollider2D), typeof(Platform)).GetComponent<BoxCollider2D>().size = new Vector2(2, 0.5f);
+                GameObject mover = Make("Mover", 3.5f, -2, null, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(MovingPlatform));
+                mover.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                mover.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 0.3f);
+                mover.GetComponent<MovingPlatform>().destination = Make("MoverDestination", 3.5f, -5).transform;
+                GameObject forceBlock = Block("ForceBlock", -2, -5.5f);
+                forceBlock.GetComponent<Draggable>().isForceField = true;
+                GameObject field = Make("ForceField", 0, 4.7f, forceBlock.transform, typeof(BoxCollider2D), typeof(AreaEffector2D));
+                field.layer = 2;
+                field.transform.localScale = new Vector3(1, 8, 1);
+                field.GetComponent<BoxCollider2D>().isTrigger = true;
+                field.GetComponent<AreaEffector2D>().forceMagnitude = 20;
+                Particles(field, 1, true).Play();
+                field.AddComponent<ForceAreaDirection>().layerMask = 1;
+                break;
+            case 8:
+                var hints = Make("Hints", 0, 0, null, typeof(Hints)).GetComponent<Hints>();
+                Set(hints, "particles", hintParticlesPrefab);
+                Make("1", -2, 3, hints.transform, typeof(SpriteRenderer));
+                Make("2", -2, 0, hints.transform, typeof(SpriteRenderer));
+                break;
+            case 9:
+                GameObject instructions = Make("Instructions", 0, 0, null, typeof(Animator));
+                Make("Finger", -1, 0, instructions.transform, typeof(SpriteRenderer));
+                Make("Arrow", 1, 0, instructions.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0.5f);
+                instructions.AddComponent<InstructionsVideo>();
+                break;
+        }
+    }
+
+    // A draggable block; its sensor child watches for overlaps, its glow child pulses when hit.
+    static GameObject Block(string name, float x, float y) {
+        GameObject block = Make(name, x, y, null, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Rigidbody2D));
+        block.tag = "Draggable";
+        block.layer = LayerDraggable;
+        block.GetComponent<SpriteRenderer>().sprite = Art("block", 2, 0.5f);
+        block.GetComponent<BoxCollider2D>().size = new Vector2(2, 0.5f);
+        block.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        GameObject sensor = Make("Sensor", 0, 0, block.transform, typeof(BoxCollider2D), typeof(CollisionObserver));
+        sensor.GetComponent<BoxCollider2D>().size = new Vector2(2.2f, 0.7f);
+        sensor.GetComponent<BoxCollider2D>().isTrigger = true;
+        Set(sensor.GetComponent<CollisionObserver>(), "layerMask", (LayerMask)(1 << 0 | 1 << LayerDraggable));
+        block.AddComponent<Draggable>().ballCollider = block.GetComponent<BoxCollider2D>();
+        GameObject glow = Make("Glow", 0, 0, block.transform, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(PlatformPulsate));
+        glow.GetComponent<BoxCollider2D>().size = new Vector2(2, 0.5f);
+        glow.GetComponent<PlatformPulsate>().sparklesPrefab = sparklesPrefab;
+        glow.GetComponent<PlatformPulsate>().scaleOnBounce = true;
+        return block;
+    }
+
+    // A Collectable: a trigger on a kinematic body, caught by what enters it while the level plays.
+    static GameObject Buddy(string name, float x, float y) {
+        GameObject buddy = Make(name, x, y, null, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(Animator), typeof(AudioSource));
+        buddy.GetComponent<CircleCollider2D>().isTrigger = true;
+        buddy.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        Particles(buddy, 1, false);
+        buddy.AddComponent<Collectable>().audioSamples = new List<AudioClip> { Clip("collect") };
+        return buddy;
+    }
+}

@@ -1,0 +1,6 @@
+// Stand-in for TextMeshPro's UI text component.
+namespace TMPro {
+    public class TextMeshProUGUI : UnityEngine.UI.Graphic {
+        public string text;
+    }
+}
