@@ -138,7 +138,8 @@ public static partial class Game {
     }
 
     static void Tree(GameObject g, string indent) {
-        Console.WriteLine(indent + g.name + (g.activeSelf ? "" : " (inactive)"));
+        Text text = g.GetComponent<Text>();
+        Console.WriteLine(indent + g.name + (g.activeSelf ? "" : " (inactive)") + (text != null && text.text != null ? " \"" + text.text + "\"" : ""));
         foreach (Transform child in g.transform) Tree(child.gameObject, indent + "  ");
     }
 

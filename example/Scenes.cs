@@ -12,7 +12,7 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
 public static class Scenes {
-    const int LayerDraggable = 17, LayerMagnet = 9;
+    const int LayerIgnoreRaycast = 2, LayerDraggable = 17, LayerMagnet = 9;
     static GameObject cameraPrefab, pauseMenuPrefab, levelCompletePrefab, audioManagerPrefab, dialogManagerPrefab, sparklesPrefab, hintParticlesPrefab;
 
     public static void Register() {
@@ -51,16 +51,17 @@ public static class Scenes {
     static AudioClip Clip(string name, float seconds = 1) => AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
 
     static Button Button(string name, Transform parent, Action onClick) {
-        var button = Make(name, 0, 0, parent, typeof(Image), typeof(Button)).GetComponent<Button>();
+        var button = Make(name, 0, 0, parent, typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>();
         button.onClick.AddListener(() => onClick());
         return button;
     }
 
-    static ParticleSystem Particles(GameObject g, float duration, bool loop) {
+    static ParticleSystem Particles(GameObject g, float duration, bool loop, bool playOnAwake = true) {
         var particles = g.AddComponent<ParticleSystem>();
         ParticleSystem.MainModule main = particles.main;
         main.duration = duration;
         main.loop = loop;
+        main.playOnAwake = playOnAwake;
         return particles;
     }
 
@@ -184,7 +185,7 @@ public static class Scenes {
         Set(persistent, "dialogManagerPrefab", dialogManagerPrefab);
 
         GameObject controller = Make("PlayController", 0, 0, null, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(PlayController));
-        controller.layer = 2;
+        controller.layer = LayerIgnoreRaycast;
         controller.GetComponent<SpriteRenderer>().sprite = Art("level background", 10.8f, 19.2f);
         controller.GetComponent<BoxCollider2D>().size = new Vector2(10.8f, 19.2f);
         controller.GetComponent<BoxCollider2D>().isTrigger = true;
@@ -201,7 +202,7 @@ public static class Scenes {
         ball.tag = "Ball";
         ball.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Static;
         GameObject shine = Make("Shine", 0, 0, ball.transform);
-        Set(ball.AddComponent<Ball>(), "shineParticles", Particles(shine, 1, true));
+        Set(ball.AddComponent<Ball>(), "shineParticles", Particles(shine, 1, true, false));
 
         GameObject basket = Make("Basket", 0, -7, null, typeof(BoxCollider2D), typeof(BasketScript));
         basket.GetComponent<BoxCollider2D>().size = new Vector2(3, 2);
@@ -236,17 +237,15 @@ public static class Scenes {
             case 6:
                 GameObject crate = Make("Crate", 0, 0, null, typeof(SpriteRenderer), typeof(BoxCollider2D));
                 crate.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 1);
-                Particles(crate, 1, false);
+                Particles(crate, 1, false, false);
                 var destructable = crate.AddComponent<Destructable>();
                 destructable.hitCount = 2;
                 destructable.explosionSound = Clip("explosion");
                 GameObject wall = Make("Wall", -4, 0, null, typeof(Animator), typeof(BoxCollider2D));
                 wall.GetComponent<BoxCollider2D>().size = new Vector2(1, 3);
                 var destructableWall = wall.AddComponent<DestructableWall>();
-                Set(destructableWall, "explosionParticles", Particles(Make("Explosion", 0, 0, wall.transform), 1, false));
-                ParticleSystem wallShine = Particles(Make("Shine", 0, 0, wall.transform), 2, true);
-                wallShine.Play();
-                Set(destructableWall, "shineParticles", wallShine);
+                Set(destructableWall, "explosionParticles", Particles(Make("Explosion", 0, 0, wall.transform), 1, false, false));
+                Set(destructableWall, "shineParticles", Particles(Make("WallShine", 0, 0, wall.transform), 2, true));
                 Make("Explosive", -2, -2, null, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(ExplodablePlatform));
                 break;
             case 7:
@@ -258,11 +257,11 @@ public static class Scenes {
                 GameObject forceBlock = Block("ForceBlock", -2, -5.5f);
                 forceBlock.GetComponent<Draggable>().isForceField = true;
                 GameObject field = Make("ForceField", 0, 4.7f, forceBlock.transform, typeof(BoxCollider2D), typeof(AreaEffector2D));
-                field.layer = 2;
+                field.layer = LayerIgnoreRaycast;
                 field.transform.localScale = new Vector3(1, 8, 1);
                 field.GetComponent<BoxCollider2D>().isTrigger = true;
                 field.GetComponent<AreaEffector2D>().forceMagnitude = 20;
-                Particles(field, 1, true).Play();
+                Particles(field, 1, true);
                 field.AddComponent<ForceAreaDirection>().layerMask = 1;
                 break;
             case 8:
@@ -289,11 +288,13 @@ public static class Scenes {
         block.GetComponent<BoxCollider2D>().size = new Vector2(2, 0.5f);
         block.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         GameObject sensor = Make("Sensor", 0, 0, block.transform, typeof(BoxCollider2D), typeof(CollisionObserver));
+        sensor.layer = LayerIgnoreRaycast;
         sensor.GetComponent<BoxCollider2D>().size = new Vector2(2.2f, 0.7f);
         sensor.GetComponent<BoxCollider2D>().isTrigger = true;
         Set(sensor.GetComponent<CollisionObserver>(), "layerMask", (LayerMask)(1 << 0 | 1 << LayerDraggable));
         block.AddComponent<Draggable>().ballCollider = block.GetComponent<BoxCollider2D>();
         GameObject glow = Make("Glow", 0, 0, block.transform, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(PlatformPulsate));
+        glow.layer = LayerIgnoreRaycast;
         glow.GetComponent<BoxCollider2D>().size = new Vector2(2, 0.5f);
         glow.GetComponent<PlatformPulsate>().sparklesPrefab = sparklesPrefab;
         glow.GetComponent<PlatformPulsate>().scaleOnBounce = true;
@@ -305,7 +306,7 @@ public static class Scenes {
         GameObject buddy = Make(name, x, y, null, typeof(SpriteRenderer), typeof(CircleCollider2D), typeof(Rigidbody2D), typeof(Animator), typeof(AudioSource));
         buddy.GetComponent<CircleCollider2D>().isTrigger = true;
         buddy.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-        Particles(buddy, 1, false);
+        Particles(buddy, 1, false, false);
         buddy.AddComponent<Collectable>().audioSamples = new List<AudioClip> { Clip("collect") };
         return buddy;
     }

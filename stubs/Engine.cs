@@ -151,6 +151,7 @@ namespace UnityEngine {
                 return;
             }
             c.awoken = true;
+            c.Awoken();
             Send(c, "Awake");
         }
 

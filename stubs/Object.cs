@@ -107,6 +107,7 @@ namespace UnityEngine {
 
     public class Component : Object {
         internal bool awoken, started;
+        internal virtual void Awoken() { }
 
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;

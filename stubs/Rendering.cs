@@ -84,7 +84,7 @@ namespace UnityEngine {
 
     public class ParticleSystem : Component {
         internal float duration = 5, simulationSpeed = 1;
-        internal bool loop = true;
+        internal bool loop = true, playOnAwake = true;
         bool playing;
         float startTime;
 
@@ -94,6 +94,11 @@ namespace UnityEngine {
             public float duration { get => system.duration; set => system.duration = value; }
             public bool loop { get => system.loop; set => system.loop = value; }
             public float simulationSpeed { get => system.simulationSpeed; set => system.simulationSpeed = value; }
+            public bool playOnAwake { get => system.playOnAwake; set => system.playOnAwake = value; }
+        }
+
+        internal override void Awoken() {
+            if (playOnAwake) Play();
         }
 
         public MainModule main => new MainModule(this);

@@ -29,6 +29,13 @@ public abstract class GameTest : IDisposable {
 
     protected static T Get<T>(string name) => Game.Find(name).GetComponent<T>();
 
+    protected static GameObject Child(string parent, string child) => Game.Find(parent).transform.Find(child).gameObject;
+
+    protected static int Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex;
+
+    // A tap on empty space plays or stops the level.
+    protected static void Play() => Run("tap -3 -3");
+
     protected static void Complete(params int[] levels) {
         var levelData = PlayerData.loadLevelData();
         foreach (int level in levels) levelData[(sbyte)level] = new SerializableDictionary<string, object> { ["completed"] = true };
