@@ -1,0 +1,199 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests : GameTest {
+    [Fact]
+    public void ABlockIsDraggedByItsGrabPointInsideTheScreenAndShowsOverlaps() {
+        Start("--scene", "4");
+        Run("frames 2", "touch 3.5 2", "drag 4.5 3");
+        Transform block = Game.Find("Block").transform;
+        Assert.Equal(new Vector3(4, 3), block.position);
+        Run("drag 9 3");
+        Assert.Equal(4.4f, block.position.x, 3);
+        Run("drag 0.5 -6.5", "frames 1");
+        Assert.Equal(0.4f, Get<SpriteRenderer>("Block").color.a);
+        Assert.True(Get<BoxCollider2D>("Block").isTrigger);
+        Run("drag 4.5 3", "frames 1", "release");
+        Assert.Equal(1, Get<SpriteRenderer>("Block").color.a);
+        Assert.False(Get<BoxCollider2D>("Block").isTrigger);
+    }
+
+    [Fact]
+    public void BlocksStayPutWhilePlayingPausedOrComplete() {
+        Start("--scene", "4");
+        Transform block = Game.Find("Block").transform;
+        Run("frames 2", "touch 3.5 2", "key Space", "drag 4.5 3");
+        Assert.False(PlayController.instance.isStopped());
+        Assert.Equal(new Vector3(3, 2), block.position);
+        Run("release", "touch 3.5 2");
+        Assert.True(PlayController.instance.isStopped());
+        Run("release", "click Pause", "touch 3.5 2", "drag 4.5 3", "release", "click Resume");
+        Assert.Equal(new Vector3(3, 2), block.position);
+        Play();
+        Run("frames 200", "touch 3.5 2", "drag 4.5 3", "release");
+        Assert.True(LevelCompleteScript.instance.isCompleted);
+        Assert.Equal(new Vector3(3, 2), block.position);
+    }
+
+    [Fact]
+    public void ATapPlaysAndTheNextStopsAndResets() {
+        Start("--scene", "5");
+        Run("frames 2");
+        Play();
+        Run("frames 50");
+        Assert.Equal(RigidbodyType2D.Dynamic, Get<Rigidbody2D>("Ball").bodyType);
+        Assert.True(Game.Find("Ball").transform.position.y < 5);
+        Assert.Equal(1, PlayController.instance.userAttemptsCount);
+        Assert.True(Get<Animator>("Buddy").GetBool("isCollected"));
+        Play();
+        Run("frames 1");
+        Assert.Equal(new Vector3(0, 6), Game.Find("Ball").transform.position);
+        Assert.Equal(RigidbodyType2D.Static, Get<Rigidbody2D>("Ball").bodyType);
+        Assert.Equal(1, PlayController.instance.userAttemptsCount);
+        Assert.False(Get<Animator>("Buddy").GetBool("isCollected"));
+        Assert.True(Get<CircleCollider2D>("Buddy").enabled);
+        Run("key Space");
+        Assert.Equal(2, PlayController.instance.userAttemptsCount);
+    }
+
+    [Fact]
+    public void TheBallCatchesTheBuddiesAndTheBasketOpensWhenAllAreCaught() {
+        Start("--scene", "5");
+        Run("frames 2");
+        Play();
+        Run("frames 50");
+        Assert.True(Get<Animator>("Buddy").GetBool("isCollected"));
+        Assert.True(Get<ParticleSystem>("Buddy").isPlaying);
+        Assert.False(Get<CircleCollider2D>("Buddy").enabled);
+        Assert.Matches("sound collect volume 1 pitch 1\\.[1-9]", Output);
+        Assert.False(Get<Animator>("Enemy").GetBool("isCollected"));
+        Assert.False(Get<ParticleSystem>("Shine").isPlaying);
+        Run("frames 210");
+        Assert.True(Get<Animator>("Enemy").GetBool("isCollected"));
+        Assert.False(Get<DG.Tweening.DOTweenPath>("Enemy").isPlaying);
+        Assert.True(Get<ParticleSystem>("Shine").isPlaying);
+        Assert.True(LevelCompleteScript.instance.isCompleted);
+    }
+
+    [Fact]
+    public void UntilEveryBuddyIsCaughtTheBasketStaysClosed() {
+        Start("--scene", "5");
+        Run("frames 2", "move Magnet 4 -3");
+        Play();
+        Run("frames 300");
+        Assert.False(Get<Animator>("Enemy").GetBool("isCollected"));
+        Assert.False(Get<Ball>("Ball").completed);
+        Assert.False(LevelCompleteScript.instance.isCompleted);
+        Assert.DoesNotContain("levelComplete", Output);
+    }
+
+    [Fact]
+    public void TheMagnetPullsABuddyWithoutCatchingIt() {
+        Start("--scene", "5");
+        Run("frames 2", "move Ball 5 6");
+        Play();
+        Run("move Magnet 0 2", "frames 10");
+        Assert.False(Get<Animator>("Buddy").GetBool("isCollected"));
+        Assert.Equal(-0.45f, Game.Find("Buddy").transform.position.x, 3);
+    }
+
+    [Fact]
+    public void TheEnemyDodgesANearBall() {
+        Start("--scene", "5");
+        Run("frames 2", "move Magnet 4 -3", "move Ball 1.5 4.8");
+        Play();
+        Run("frames 1");
+        Assert.True(Game.Find("Enemy").transform.position.y < 1);
+        Assert.Equal(1.5f, Game.Find("Enemy").transform.position.x, 3);
+    }
+
+    [Fact]
+    public void ABallInTheBasketCompletesTheLevelAfterOneAndAHalfSeconds() {
+        Start("--scene", "4");
+        Run("frames 2");
+        Play();
+        Run("frames 110");
+        Assert.True(Get<Ball>("Ball").completed);
+        Assert.False(LevelCompleteScript.instance.isCompleted);
+        Run("frames 90");
+        Assert.True(LevelCompleteScript.instance.isCompleted);
+        Assert.True(Get<Animator>("LevelCompleteMenu(Clone)").GetBool("levelComplete"));
+        Assert.True(PauseMenu.isPaused());
+        Assert.False(Get<BoxCollider2D>("PlayController").enabled);
+        Assert.True((bool)PlayerData.loadLevelData()[4]["completed"]);
+        Assert.Matches(@"analytics levelComplete level=1-1 timeInSeconds=\d attempts=1 firstTime=True hintsUsed=0 isDebugBuild=False solution=Block:\(3\.0, 2\.0, 0\.0\);", Output);
+    }
+
+    [Fact]
+    public void ABallLeavingTheBasketDuringTheWaitCancels() {
+        Start("--scene", "4");
+        Run("frames 2");
+        Play();
+        Run("frames 110", "push Ball 0 10", "frames 85");
+        Assert.False(LevelCompleteScript.instance.isCompleted);
+        Assert.DoesNotContain("levelComplete", Output);
+    }
+
+    [Fact]
+    public void TheLevelCompleteMenuRestartsWithoutAnotherEventAndGoesOn() {
+        Start("--scene", "4");
+        Run("frames 2");
+        Play();
+        Run("frames 200", "click Restart", "frames 1");
+        Assert.False(LevelCompleteScript.instance.isCompleted);
+        Assert.False(Get<Animator>("LevelCompleteMenu(Clone)").GetBool("levelComplete"));
+        Assert.Equal(new Vector3(0, 6), Game.Find("Ball").transform.position);
+        Play();
+        Run("frames 200");
+        Assert.True(LevelCompleteScript.instance.isCompleted);
+        Assert.Single(Regex.Matches(Output, "analytics levelComplete"));
+        Run("click Next", "frames 20");
+        Assert.Equal(5, Scene);
+    }
+
+    static void CompleteAndGoOn() {
+        Run("frames 2");
+        Play();
+        Run("frames 200", "click Next", "frames 20");
+    }
+
+    [Fact]
+    public void FinishingTheEpisodeShowsTheRateDialogBeforeTheNextScene() {
+        Start("--scene", "20");
+        CompleteAndGoOn();
+        Assert.Equal(20, Scene);
+        Assert.NotNull(Game.Find("RateAfterEpisode(Clone)"));
+        Run("click Close", "frames 1");
+        Assert.Null(Game.Find("RateAfterEpisode(Clone)"));
+        Assert.Contains("analytics rateDialogShown level=1-17 rated=False", Output);
+        Assert.Equal(21, Scene);
+    }
+
+    [Fact]
+    public void RatingOpensTheStoreAndComingBackClosesTheDialog() {
+        Start("--scene", "10");
+        CompleteAndGoOn();
+        Assert.NotNull(Game.Find("RateBetweenLevels(Clone)"));
+        Run("click Rate");
+        Assert.Contains("url market://details?id=", Output);
+        Assert.True(PlayerData.getBooleanSetting(PlayerData.SETTING_APP_RATED));
+        Run("app pause", "app resume", "frames 1");
+        Assert.Contains("analytics rateDialogShown level=1-7 rated=True", Output);
+        Assert.Equal(11, Scene);
+    }
+
+    [Fact]
+    public void NoDialogOnceRatedButOnEveryCompletionInADebugBuild() {
+        PlayerData.setSetting(PlayerData.SETTING_APP_RATED, true);
+        Start("--scene", "20");
+        CompleteAndGoOn();
+        Assert.Equal(21, Scene);
+        Start("--scene", "20", "--debug");
+        CompleteAndGoOn();
+        Assert.NotNull(Game.Find("RateAfterEpisode(Clone)"));
+        Run("click Close", "frames 1");
+        Assert.Equal(21, Scene);
+    }
+}
