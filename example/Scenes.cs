@@ -86,7 +86,6 @@ public static class Scenes {
         Button("Menu", pauseMenu.overlayMenu.transform, pauseMenu.GoToMenu);
         Button("Pause", menu, () => pauseMenu.Pause(false));
         GameObject hintContainer = Make("HintButtonContainer", 0, 0, menu, typeof(DOTweenAnimation));
-        hintContainer.SetActive(false);
         pauseMenu.hintsButton = Button("Hint", hintContainer.transform, pauseMenu.ShowRewardedAd);
         pauseMenu.soundToggle = Make("Sound", 0, 0, menu, typeof(Toggle)).GetComponent<Toggle>();
         pauseMenuPrefab = pauseMenu.gameObject;
