@@ -62,7 +62,7 @@ public static partial class Game {
 
     static void Command(string[] words) {
         GameObject target = null;
-        if (words.Length > 1 && new[] { "click", "select", "send", "move", "push", "show" }.Contains(words[0])) {
+        if (new[] { "click", "select", "send", "move", "push" }.Contains(words[0]) || words[0] == "show" && words.Length > 1) {
             target = Find(words[1]);
             if (target == null) {
                 Console.WriteLine("no object named " + words[1]);
@@ -86,10 +86,13 @@ public static partial class Game {
                 Engine.Frames(1);
                 break;
             case "click": Click(target); break;
-            case "select": target.GetComponent<DropDownList>().OnItemClicked(int.Parse(words[2])); break;
+            case "select": Need<DropDownList>(target)?.OnItemClicked(int.Parse(words[2])); break;
             case "send": Send(target, words[2], words.Skip(3).ToArray()); break;
             case "move": target.transform.position = new Vector3(float.Parse(words[2]), float.Parse(words[3]), target.transform.position.z); break;
-            case "push": target.GetComponent<Rigidbody2D>().velocity = new Vector2(float.Parse(words[2]), float.Parse(words[3])); break;
+            case "push":
+                Rigidbody2D body = Need<Rigidbody2D>(target);
+                if (body != null) body.velocity = new Vector2(float.Parse(words[2]), float.Parse(words[3]));
+                break;
             case "app": Engine.Broadcast("OnApplicationPause", words[1] == "pause" ? true : words[1] == "resume" ? false : throw new ArgumentException()); break;
             case "show":
                 if (target != null) Show(target);
@@ -97,6 +100,12 @@ public static partial class Game {
                 break;
             default: Console.WriteLine("unknown command " + words[0]); break;
         }
+    }
+
+    static T Need<T>(GameObject target) where T : Component {
+        T component = target.GetComponent<T>();
+        if (component == null) Console.WriteLine(target.name + " has no " + typeof(T).Name);
+        return component;
     }
 
     // One finger, one frame; a command without a point keeps the finger where it was.

@@ -114,7 +114,6 @@ namespace UnityEngine {
             Quaternion r = q * new Quaternion(v.x, v.y, v.z, 0) * Inverse(q);
             return new Vector3(r.x, r.y, r.z);
         }
-        public override string ToString() => eulerAngles.ToString();
     }
 
     public struct Color {

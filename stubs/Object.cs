@@ -101,8 +101,6 @@ namespace UnityEngine {
 
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.tag == tag && Engine.IsLive(g)).ToArray();
-
-        public void SendMessage(string methodName, object value = null) => Engine.SendAll(this, methodName, value);
     }
 
     public class Component : Object {

@@ -75,8 +75,7 @@ namespace UnityEngine {
     }
 
     public class Collision2D {
-        public Collider2D collider, otherCollider;
-        public Rigidbody2D rigidbody;
+        public Collider2D collider;
         public Vector2 relativeVelocity;
         public ContactPoint2D[] contacts;
         public GameObject gameObject => collider.gameObject;
@@ -86,7 +85,6 @@ namespace UnityEngine {
     public struct RaycastHit2D {
         public Collider2D collider;
         public float distance;
-        public Vector2 point;
         public Transform transform => collider?.transform;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -163,7 +161,7 @@ namespace UnityEngine {
             var point = new Vector2((System.Math.Max(p.min.x, q.min.x) + System.Math.Min(p.max.x, q.max.x)) / 2,
                                     (System.Math.Max(p.min.y, q.min.y) + System.Math.Min(p.max.y, q.max.y)) / 2);
             return new Collision2D {
-                collider = other, otherCollider = self, rigidbody = other.attachedRigidbody,
+                collider = other,
                 relativeVelocity = Velocity(other) - Velocity(self),
                 contacts = new[] { new ContactPoint2D { point = point } },
             };
@@ -180,7 +178,7 @@ namespace UnityEngine {
                 Bounds b = c.bounds;
                 float near = 0, far = float.PositiveInfinity;
                 if (!Slab(origin.x, d.x, b.min.x, b.max.x, ref near, ref far) || !Slab(origin.y, d.y, b.min.y, b.max.y, ref near, ref far)) continue;
-                if (near <= distance && near < best.distance) best = new RaycastHit2D { collider = c, distance = near, point = origin + d * near };
+                if (near <= distance && near < best.distance) best = new RaycastHit2D { collider = c, distance = near };
             }
             return best.collider == null ? default : best;
         }

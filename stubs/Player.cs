@@ -41,7 +41,6 @@ namespace UnityEngine {
 
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int index) => touches[index];
-        public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         // True while a key or a finger is down.

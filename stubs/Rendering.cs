@@ -32,13 +32,12 @@ namespace UnityEngine {
         public Material material { get => sharedMaterial; set => sharedMaterial = value; }
         public string sortingLayerName = "Default";
         public int sortingOrder;
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class SpriteRenderer : Renderer {
         public Sprite sprite;
         public Color color = Color.white;
-        public override Bounds bounds => new Bounds(transform.position, sprite == null ? Vector3.zero : Vector3.Scale(sprite.size, transform.lossyScale));
+        public Bounds bounds => new Bounds(transform.position, sprite == null ? Vector3.zero : Vector3.Scale(sprite.size, transform.lossyScale));
     }
 
     public class Camera : Behaviour {
@@ -74,7 +73,6 @@ namespace UnityEngine {
         public void SetBool(string name, bool value) => parameters[name] = value;
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && (bool)v;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) ? (float)v : 0;
         public void SetTrigger(string name) => parameters[name] = true;
         public void ResetTrigger(string name) => parameters[name] = false;
         public void Play(string stateName, int layer = -1, float normalizedTime = 0) => state = stateName;

@@ -16,13 +16,9 @@ namespace UnityEngine.UI.Extensions {
     public class DropDownList : MonoBehaviour {
         public delegate void SelectionChangedEventHandler(int index);
         public List<DropDownListItem> Items = new List<DropDownListItem>();
-        public DropDownListItem SelectedItem;
         public event SelectionChangedEventHandler OnSelectionChanged;
 
-        public void OnItemClicked(int index) {
-            SelectedItem = Items[index];
-            OnSelectionChanged?.Invoke(index);
-        }
+        public void OnItemClicked(int index) => OnSelectionChanged?.Invoke(index);
     }
 
     public class HorizontalScrollSnap : MonoBehaviour {

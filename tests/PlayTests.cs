@@ -90,6 +90,21 @@ public class PlayTests : GameTest {
     }
 
     [Fact]
+    public void StoppingClosesTheBasketAgain() {
+        Start("--scene", "5");
+        Run("frames 2");
+        Play();
+        Run("frames 85");
+        Assert.True(Get<Animator>("Enemy").GetBool("isCollected"));
+        Play();
+        Run("move Magnet 4 -3", "frames 20");
+        Play();
+        Run("frames 300");
+        Assert.True(Get<Animator>("Buddy").GetBool("isCollected"));
+        Assert.False(LevelCompleteScript.instance.isCompleted);
+    }
+
+    [Fact]
     public void TheMagnetPullsABuddyWithoutCatchingIt() {
         Start("--scene", "5");
         Run("frames 2", "move Ball 5 6");
