@@ -131,7 +131,7 @@ namespace UnityEngine {
         }
 
         internal static bool IsLive(GameObject g) => !g.destroyed && !g.IsAsset && g.activeInHierarchy;
-        internal static IEnumerable<T> Live<T>() => objects.Where(IsLive).SelectMany(g => g.components.OfType<T>()).ToList();
+        internal static List<T> Live<T>() => objects.Where(IsLive).SelectMany(g => g.components.OfType<T>()).ToList();
 
         internal static void Added(Component c) {
             if (c is MonoBehaviour) behaviours.Add(c);

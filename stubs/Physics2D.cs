@@ -98,7 +98,7 @@ namespace UnityEngine {
         static List<Collider2D> Colliders() => Engine.Live<Collider2D>().Where(c => c.enabled).ToList();
 
         internal static void Step(float dt) {
-            List<Rigidbody2D> bodies = Engine.Live<Rigidbody2D>().ToList();
+            List<Rigidbody2D> bodies = Engine.Live<Rigidbody2D>();
             foreach (Rigidbody2D body in bodies) {
                 body.before = body.transform.position;
                 if (body.moveTo.HasValue) body.transform.position = new Vector3(body.moveTo.Value.x, body.moveTo.Value.y, body.before.z);
