@@ -25,6 +25,7 @@ public static partial class Game {
     public static void Start(params string[] args) {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Engine.Reset();
+        Time.timeScale = 2; // the project's Time setting, which PauseMenu also resumes at
         int scene = Constants.SCENE_LANDING_PAGE;
         Debug.isDebugBuild = false;
         Application.systemLanguage = SystemLanguage.English;

@@ -220,13 +220,15 @@ public static class Scenes {
                 break;
             case 5:
                 Buddy("Buddy", 0, 2);
-                GameObject enemy = Buddy("Enemy", 1.5f, 1);
+                GameObject enemy = Buddy("Enemy", 0.8f, 5.4f); // it flees faster than a ball falls, so it sits by the ball
                 enemy.AddComponent<DOTweenPath>();
                 enemy.AddComponent<EnemyDodge>();
                 var eyes = enemy.AddComponent<EnemyEyeFollow>();
                 Set(eyes, "eyeBall", Make("Pupil", 0.2f, 0.2f, enemy.transform));
                 Set(eyes, "eyeBrow", Make("Eyebrow", 0.2f, 0.5f, enemy.transform));
-                GameObject magnet = Make("Magnet", 1.5f, 1, null, typeof(BoxCollider2D));
+                GameObject magnet = Make("Magnet", 1.5f, 1, null, typeof(BoxCollider2D), typeof(Rigidbody2D));
+                magnet.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+                magnet.GetComponent<Rigidbody2D>().useFullKinematicContacts = true;
                 magnet.tag = "Magnet";
                 magnet.layer = LayerMagnet;
                 magnet.transform.rotation = Quaternion.Euler(0, 0, 90);
@@ -240,7 +242,7 @@ public static class Scenes {
                 var destructable = crate.AddComponent<Destructable>();
                 destructable.hitCount = 2;
                 destructable.explosionSound = Clip("explosion");
-                GameObject wall = Make("Wall", -4, 0, null, typeof(Animator), typeof(BoxCollider2D));
+                GameObject wall = Make("Wall", -4, 0, null, typeof(Animator), typeof(BoxCollider2D), typeof(DestructedAnimation));
                 wall.GetComponent<BoxCollider2D>().size = new Vector2(1, 3);
                 var destructableWall = wall.AddComponent<DestructableWall>();
                 Set(destructableWall, "explosionParticles", Particles(Make("Explosion", 0, 0, wall.transform), 1, false, false));
@@ -278,25 +280,29 @@ public static class Scenes {
         }
     }
 
-    // A draggable block; its sensor child watches for overlaps, its glow child pulses when hit.
+    // A draggable block: a touch picks its root, the ball hits its glow (Draggable's ballCollider),
+    // its sensor watches for overlaps, which a kinematic body sees only with full contacts.
     static GameObject Block(string name, float x, float y) {
         GameObject block = Make(name, x, y, null, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Rigidbody2D));
         block.tag = "Draggable";
         block.layer = LayerDraggable;
         block.GetComponent<SpriteRenderer>().sprite = Art("block", 2, 0.5f);
         block.GetComponent<BoxCollider2D>().size = new Vector2(2, 0.5f);
+        block.GetComponent<BoxCollider2D>().isTrigger = true;
         block.GetComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        block.GetComponent<Rigidbody2D>().useFullKinematicContacts = true;
         GameObject sensor = Make("Sensor", 0, 0, block.transform, typeof(BoxCollider2D), typeof(CollisionObserver));
         sensor.layer = LayerIgnoreRaycast;
         sensor.GetComponent<BoxCollider2D>().size = new Vector2(2.2f, 0.7f);
         sensor.GetComponent<BoxCollider2D>().isTrigger = true;
         Set(sensor.GetComponent<CollisionObserver>(), "layerMask", (LayerMask)(1 << 0 | 1 << LayerDraggable));
-        block.AddComponent<Draggable>().ballCollider = block.GetComponent<BoxCollider2D>();
         GameObject glow = Make("Glow", 0, 0, block.transform, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(PlatformPulsate));
         glow.layer = LayerIgnoreRaycast;
+        glow.GetComponent<SpriteRenderer>().sprite = Art("glow", 2, 0.5f);
         glow.GetComponent<BoxCollider2D>().size = new Vector2(2, 0.5f);
         glow.GetComponent<PlatformPulsate>().sparklesPrefab = sparklesPrefab;
         glow.GetComponent<PlatformPulsate>().scaleOnBounce = true;
+        block.AddComponent<Draggable>().ballCollider = glow.GetComponent<BoxCollider2D>();
         return block;
     }
 
@@ -308,5 +314,12 @@ public static class Scenes {
         Particles(buddy, 1, false, false);
         buddy.AddComponent<Collectable>().audioSamples = new List<AudioClip> { Clip("collect") };
         return buddy;
+    }
+}
+
+// The wall's "destructed" animation (an asset, the editor's part): it turns the wall's collider off.
+public class DestructedAnimation : MonoBehaviour {
+    void Update() {
+        if (GetComponent<Animator>().GetBool("destructed")) GetComponent<BoxCollider2D>().enabled = false;
     }
 }

@@ -12,6 +12,11 @@ public delegate void ContinueToNextScene();
 public class ChangeScene : MonoBehaviour {
     public static Action<ContinueToNextScene> runThisBetweenScenes;
 
+    // Each scene fades in from black.
+    void Start() {
+        GetComponent<Fading>().BeginFade(-1);
+    }
+
     public void ChangeToScene(int sceneIndex) {
         StartCoroutine(fadeAndChange(sceneIndex));
     }

@@ -29,6 +29,10 @@ namespace UnityEngine {
         static Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
         static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static int frame;
+        static float fixedSteps;
+
+        // FixedUpdate and the physics step keep this step of game time, whatever the time scale.
+        internal const float FixedStep = 1f / 60;
 
         // host: the scene builder Unity would load for a build index
         public static void AddScene(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
@@ -62,15 +66,16 @@ namespace UnityEngine {
             scenes.Clear(); resources.Clear();
             pendingScene = -1;
             frame = 0;
+            fixedSteps = 0;
             SceneManager.Reset(); Input.Reset(); Time.Reset(); Physics2D.Reset();
         }
 
         static void Frame() {
             Input.BeginFrame();
             RunStarts();
-            if (Time.timeScale > 0) {
+            for (fixedSteps += Time.deltaTime / FixedStep; fixedSteps > 0.999f; fixedSteps--) {
                 Each("FixedUpdate");
-                Physics2D.Step(Time.deltaTime);
+                Physics2D.Step(FixedStep);
             }
             Each("Update");
             RunCoroutines(false);

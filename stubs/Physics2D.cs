@@ -1,5 +1,6 @@
 // Stand-in for Unity's 2D physics (Box2D), kept plain: bodies fall and move by their velocity, area
-// effectors push, overlapping world bounds give Enter / Stay / Exit messages, and a Dynamic body
+// effectors push, overlapping world bounds give Enter / Stay / Exit messages where Unity makes
+// contacts (one body Dynamic, or Kinematic with full contacts), and a Dynamic body
 // that overlaps a solid collider goes back to where it was (it rests, no bounce).
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,7 @@ namespace UnityEngine {
         public float angularVelocity;
         public float gravityScale = 1;
         public float mass = 1;
+        public bool useFullKinematicContacts;
         RigidbodyType2D type;
         internal Vector2? moveTo;
         internal Vector3 before;
@@ -29,7 +31,7 @@ namespace UnityEngine {
         }
         public void MovePosition(Vector2 position) => moveTo = position;
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) {
-            if (type == RigidbodyType2D.Dynamic) velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : Time.deltaTime);
+            if (type == RigidbodyType2D.Dynamic) velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : Engine.FixedStep);
         }
     }
 
@@ -123,7 +125,7 @@ namespace UnityEngine {
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++) {
                     Collider2D a = colliders[i], b = colliders[j];
-                    if (a.transform.root == b.transform.root || (a.attachedRigidbody == null && b.attachedRigidbody == null)) continue;
+                    if (a.transform.root == b.transform.root || !Touches(a.attachedRigidbody) && !Touches(b.attachedRigidbody)) continue;
                     if (Overlap(a.bounds, b.bounds)) now[(a.id, b.id)] = (a, b);
                 }
             foreach (var pair in now) Contact(pair.Value.a, pair.Value.b, touching.ContainsKey(pair.Key) ? "Stay" : "Enter");
@@ -136,6 +138,11 @@ namespace UnityEngine {
                     Rest(b.attachedRigidbody);
                 }
         }
+
+        // Unity's default: a pair has contacts when one body is Dynamic, or is Kinematic and asks for full
+        // contacts; a collider without a body counts as Static.
+        static bool Touches(Rigidbody2D body) => body != null && (body.bodyType == RigidbodyType2D.Dynamic
+            || body.bodyType == RigidbodyType2D.Kinematic && body.useFullKinematicContacts);
 
         static void Rest(Rigidbody2D body) {
             if (body == null || body.bodyType != RigidbodyType2D.Dynamic) return;

@@ -11,7 +11,7 @@ public class LevelObjectTests : GameTest {
         Run("frames 90");
         Assert.Equal(0.5f, Get<SpriteRenderer>("Crate").color.a, 3);
         Assert.True(Get<BoxCollider2D>("Crate").enabled);
-        Run("push Ball 0 12", "frames 150");
+        Run("push Ball 0 12", "frames 80");
         Assert.False(Get<SpriteRenderer>("Crate").enabled);
         Assert.False(Get<BoxCollider2D>("Crate").enabled);
         Assert.True(Get<ParticleSystem>("Crate").isPlaying);
@@ -25,12 +25,15 @@ public class LevelObjectTests : GameTest {
     [Fact]
     public void TheWallBreaksWhenToldAndComesBackOnStop() {
         Start("--scene", "6");
-        Run("frames 2", "send Wall destruct");
+        Run("frames 2", "send Wall destruct", "move Ball -4 3");
         Assert.True(Get<Animator>("Wall").GetBool("destructed"));
         Assert.True(Get<ParticleSystem>("Explosion").isPlaying);
         Assert.False(Get<ParticleSystem>("WallShine").isPlaying);
         Play();
+        Run("frames 40");
+        Assert.True(Game.Find("Ball").transform.position.y < -2);
         Play();
+        Assert.True(Get<BoxCollider2D>("Wall").enabled);
         Assert.False(Get<Animator>("Wall").GetBool("destructed"));
         Assert.True(Get<ParticleSystem>("WallShine").isPlaying);
         Object.Destroy(Game.Find("Explosion"));
@@ -44,7 +47,7 @@ public class LevelObjectTests : GameTest {
         Start("--scene", "6");
         Run("frames 2", "move Ball -2 1");
         Play();
-        Run("frames 40");
+        Run("frames 22");
         Assert.False(Get<SpriteRenderer>("Explosive").enabled);
         Assert.False(Get<CircleCollider2D>("Explosive").enabled);
         Assert.True(Get<Rigidbody2D>("Ball").velocity.y > 5);
@@ -54,18 +57,22 @@ public class LevelObjectTests : GameTest {
     }
 
     [Fact]
-    public void ThePlatformFlipsTheBallsGravity() {
+    public void ThePlatformFlipsTheBallsGravityUntilPlayStops() {
         Start("--scene", "7");
         Run("frames 2", "move Ball -2 2");
         Play();
         Run("frames 40");
         Assert.Equal(-1, Get<Rigidbody2D>("Ball").gravityScale);
+        Play();
+        Play();
+        Run("frames 10");
+        Assert.True(Game.Find("Ball").transform.position.y < 6);
     }
 
     [Fact]
     public void ABlockHitByTheBallFlashesGrowsAndSparkles() {
         Start("--scene", "7");
-        Run("frames 330", "move Ball 3 4");
+        Run("frames 165", "move Ball 3 5");
         Assert.True(Get<SpriteRenderer>("Glow").color.a < 0);
         Play();
         float scale = Enumerable.Range(0, 40).Max(_ => { Run("frames 1"); return Game.Find("Glow").transform.localScale.x; });
@@ -89,17 +96,18 @@ public class LevelObjectTests : GameTest {
     [Fact]
     public void TheEnemysEyesFollowTheBallAndADraggedBlock() {
         Start("--scene", "5");
-        Run("frames 2", "move Magnet 4 -3");
-        Vector3 pupil = Game.Find("Pupil").transform.localPosition, brow = Game.Find("Eyebrow").transform.localPosition;
+        Run("frames 2");
+        Transform pupil = Game.Find("Pupil").transform, brow = Game.Find("Eyebrow").transform;
+        Vector3 eye = pupil.localPosition, browAt = brow.localPosition;
         Play();
-        Run("frames 30");
-        Assert.True(Game.Find("Pupil").transform.localPosition.y > pupil.y);
-        Assert.True(Game.Find("Eyebrow").transform.localPosition.y > brow.y);
+        Run("frames 5");
+        Assert.True(pupil.localPosition.x < eye.x && pupil.localPosition.y > eye.y);
+        Assert.True(brow.localPosition.y > browAt.y);
         Play();
         Run("frames 100");
-        Assert.Equal(brow.y, Game.Find("Eyebrow").transform.localPosition.y, 1);
-        Run("touch 3.5 2", "drag 4.5 -3", "frames 40");
-        Assert.True(Game.Find("Pupil").transform.localPosition.x > pupil.x);
+        Assert.Equal(browAt.y, brow.localPosition.y, 1);
+        Run("touch 3.5 2", "drag 4 2", "drag 4.5 2", "frames 40");
+        Assert.True(pupil.localPosition.x > eye.x + 0.05f && pupil.localPosition.y < eye.y - 0.05f);
     }
 
     [Fact]
@@ -138,7 +146,7 @@ public class LevelObjectTests : GameTest {
     [Fact]
     public void TheBackgroundScrollsTilesAndSorts() {
         Start("--scene", "4");
-        Run("frames 61");
+        Run("frames 30");
         Material material = Get<SpriteRenderer>("Background").sharedMaterial;
         Assert.Equal(0.1f, material.GetTextureOffset("_MainTex").x, 2);
         Assert.Equal(new Vector2(3 * 0.667f, 2 * 0.667f), material.GetTextureScale("_MainTex"));

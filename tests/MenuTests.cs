@@ -6,14 +6,19 @@ using Xunit;
 
 public class MenuTests : GameTest {
     [Fact]
-    public void MenusFadeOutBeforeLoadingAndEscapeGoesBack() {
+    public void MenusFadeInAndOutBeforeLoadingAndEscapeGoesBack() {
         Start();
-        Run("frames 2");
+        Run("frames 1");
+        Assert.True(GUI.color.a > 0.9f);
+        Run("frames 22");
+        Assert.True(GUI.color.a > 0);
+        Run("frames 1");
+        Assert.Equal(0, GUI.color.a, 3);
         Assert.Equal("Catch the buddies!", Get<Text>("Title").text);
         Assert.Contains("sound Episode 1 music", Output);
-        Run("click Play", "frames 17");
+        Run("click Play", "frames 7");
         Assert.Equal(1, Scene);
-        Run("frames 3");
+        Run("frames 5");
         Assert.Equal(2, Scene);
         Run("key Escape", "frames 20");
         Assert.Equal(1, Scene);

@@ -23,6 +23,21 @@ public class PauseSoundHintsLanguageTests : GameTest {
     }
 
     [Fact]
+    public void ALevelPlaysAtTheSameSpeedBeforeAndAfterAPause() {
+        Start("--scene", "4");
+        Run("frames 2");
+        Play();
+        Run("frames 15");
+        float before = Get<Rigidbody2D>("Ball").velocity.y;
+        Assert.Equal(-9.81f * 32 / 60, before, 3);
+        Play();
+        Run("click Pause", "click Resume");
+        Play();
+        Run("frames 15");
+        Assert.Equal(before, Get<Rigidbody2D>("Ball").velocity.y, 3);
+    }
+
+    [Fact]
     public void GoingToTheBackgroundPausesButNotDuringAnAd() {
         Start("--scene", "8");
         Run("frames 2", "app pause");
@@ -60,9 +75,9 @@ public class PauseSoundHintsLanguageTests : GameTest {
         Run("frames 20", "click Hint", "frames 1");
         Assert.True(PlayController.instance.isStopped());
         Assert.True(Get<Image>("FullFade").raycastTarget);
-        Run("frames 30");
+        Run("frames 15");
         Assert.DoesNotContain("ad rewardedVideo", Output);
-        Run("frames 10");
+        Run("frames 5");
         Assert.Contains("ad rewardedVideo Finished", Output);
         Assert.Equal(2, Time.timeScale);
         Assert.Contains("sound hint", Output);

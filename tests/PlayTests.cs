@@ -12,12 +12,18 @@ public class PlayTests : GameTest {
         Assert.Equal(new Vector3(4, 3), block.position);
         Run("drag 9 3");
         Assert.Equal(4.4f, block.position.x, 3);
-        Run("drag 0.5 -6.5", "frames 1");
+        Run("drag 0.5 -6.5", "frames 1", "release");
+        BoxCollider2D glow = Child("Block", "Glow").GetComponent<BoxCollider2D>();
         Assert.Equal(0.4f, Get<SpriteRenderer>("Block").color.a);
-        Assert.True(Get<BoxCollider2D>("Block").isTrigger);
-        Run("drag 4.5 3", "frames 1", "release");
+        Assert.True(glow.isTrigger);
+        Assert.False(glow.GetComponent<SpriteRenderer>().enabled);
+        Play();
+        Run("frames 60");
+        Assert.True(Game.Find("Ball").transform.position.y < -7);
+        Play();
+        Run("touch 0.5 -6.5", "drag 4.5 3", "frames 1", "release");
         Assert.Equal(1, Get<SpriteRenderer>("Block").color.a);
-        Assert.False(Get<BoxCollider2D>("Block").isTrigger);
+        Assert.False(glow.isTrigger);
     }
 
     [Fact]
@@ -63,24 +69,26 @@ public class PlayTests : GameTest {
         Start("--scene", "5");
         Run("frames 2");
         Play();
-        Run("frames 50");
+        Run("frames 1");
+        Assert.True(Get<Animator>("Enemy").GetBool("isCollected"));
+        Assert.False(Get<DG.Tweening.DOTweenPath>("Enemy").isPlaying);
+        Assert.Matches("sound collect volume 1 pitch 0\\.4", Output);
+        Assert.False(Get<Animator>("Buddy").GetBool("isCollected"));
+        Assert.False(Get<ParticleSystem>("Shine").isPlaying);
+        Run("frames 25");
         Assert.True(Get<Animator>("Buddy").GetBool("isCollected"));
         Assert.True(Get<ParticleSystem>("Buddy").isPlaying);
         Assert.False(Get<CircleCollider2D>("Buddy").enabled);
         Assert.Matches("sound collect volume 1 pitch 1\\.[1-9]", Output);
-        Assert.False(Get<Animator>("Enemy").GetBool("isCollected"));
-        Assert.False(Get<ParticleSystem>("Shine").isPlaying);
-        Run("frames 210");
-        Assert.True(Get<Animator>("Enemy").GetBool("isCollected"));
-        Assert.False(Get<DG.Tweening.DOTweenPath>("Enemy").isPlaying);
         Assert.True(Get<ParticleSystem>("Shine").isPlaying);
+        Run("frames 100");
         Assert.True(LevelCompleteScript.instance.isCompleted);
     }
 
     [Fact]
     public void UntilEveryBuddyIsCaughtTheBasketStaysClosed() {
         Start("--scene", "5");
-        Run("frames 2", "move Magnet 4 -3");
+        Run("frames 2", "move Enemy 0 -4.5");
         Play();
         Run("frames 300");
         Assert.False(Get<Animator>("Enemy").GetBool("isCollected"));
@@ -94,10 +102,10 @@ public class PlayTests : GameTest {
         Start("--scene", "5");
         Run("frames 2");
         Play();
-        Run("frames 85");
+        Run("frames 30");
         Assert.True(Get<Animator>("Enemy").GetBool("isCollected"));
         Play();
-        Run("move Magnet 4 -3", "frames 20");
+        Run("frames 20", "move Enemy 0 -4.5");
         Play();
         Run("frames 300");
         Assert.True(Get<Animator>("Buddy").GetBool("isCollected"));
@@ -105,23 +113,24 @@ public class PlayTests : GameTest {
     }
 
     [Fact]
-    public void TheMagnetPullsABuddyWithoutCatchingIt() {
+    public void TheMagnetPullsABuddyWithoutCatchingItAndBuddiesDoNotCatchEachOther() {
         Start("--scene", "5");
-        Run("frames 2", "move Ball 5 6");
+        Run("frames 2", "move Ball 5 6", "move Enemy -1.5 2");
         Play();
         Run("move Magnet 0 2", "frames 10");
         Assert.False(Get<Animator>("Buddy").GetBool("isCollected"));
-        Assert.Equal(-0.45f, Game.Find("Buddy").transform.position.x, 3);
+        Assert.False(Get<Animator>("Enemy").GetBool("isCollected"));
+        Assert.Equal(-0.95f, Game.Find("Buddy").transform.position.x, 3);
     }
 
     [Fact]
     public void TheEnemyDodgesANearBall() {
         Start("--scene", "5");
-        Run("frames 2", "move Magnet 4 -3", "move Ball 1.5 4.8");
+        Run("frames 2", "move Ball 0.8 8");
         Play();
         Run("frames 1");
-        Assert.True(Game.Find("Enemy").transform.position.y < 1);
-        Assert.Equal(1.5f, Game.Find("Enemy").transform.position.x, 3);
+        Assert.Equal(4.6f, Game.Find("Enemy").transform.position.y, 3);
+        Assert.Equal(0.8f, Game.Find("Enemy").transform.position.x, 3);
     }
 
     [Fact]
@@ -129,10 +138,10 @@ public class PlayTests : GameTest {
         Start("--scene", "4");
         Run("frames 2");
         Play();
-        Run("frames 110");
+        Run("frames 55");
         Assert.True(Get<Ball>("Ball").completed);
         Assert.False(LevelCompleteScript.instance.isCompleted);
-        Run("frames 90");
+        Run("frames 45");
         Assert.True(LevelCompleteScript.instance.isCompleted);
         Assert.True(Get<Animator>("LevelCompleteMenu(Clone)").GetBool("levelComplete"));
         Assert.True(PauseMenu.isPaused());
@@ -146,7 +155,7 @@ public class PlayTests : GameTest {
         Start("--scene", "4");
         Run("frames 2");
         Play();
-        Run("frames 110", "push Ball 0 10", "frames 85");
+        Run("frames 55", "push Ball 0 10", "frames 45");
         Assert.False(LevelCompleteScript.instance.isCompleted);
         Assert.DoesNotContain("levelComplete", Output);
     }
