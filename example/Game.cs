@@ -21,7 +21,7 @@ public static partial class Game {
         for (string line; (line = Console.ReadLine()) != null;) Run(line);
     }
 
-    // Flags: --scene N, --debug, --lang LANGUAGE, --data DIR, --ads finished|skipped|failed
+    // Flags: --scene N, --debug, --lang LANGUAGE, --data DIR, --ads finished|skipped|failed|none
     public static void Start(params string[] args) {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Engine.Reset();
@@ -29,17 +29,25 @@ public static partial class Game {
         int scene = Constants.SCENE_LANDING_PAGE;
         Debug.isDebugBuild = false;
         Application.systemLanguage = SystemLanguage.English;
+        Advertisement.ready = true;
         Advertisement.result = ShowResult.Finished;
         AudioListener.volume = 1;
         ChangeScene.runThisBetweenScenes = null;
         for (int i = 0; i < args.Length; i++) {
-            switch (args[i]) {
-                case "--scene": scene = int.Parse(args[++i]); break;
-                case "--debug": Debug.isDebugBuild = true; break;
-                case "--lang": Application.systemLanguage = Enum.Parse<SystemLanguage>(args[++i], true); break;
-                case "--data": Application.persistentDataPath = Directory.CreateDirectory(args[++i]).FullName; break;
-                case "--ads": Advertisement.result = Enum.Parse<ShowResult>(args[++i], true); break;
-                default: Console.WriteLine("unknown flag " + args[i]); break;
+            try {
+                switch (args[i]) {
+                    case "--scene": scene = int.Parse(args[++i]); break;
+                    case "--debug": Debug.isDebugBuild = true; break;
+                    case "--lang": Application.systemLanguage = Enum.Parse<SystemLanguage>(args[++i], true); break;
+                    case "--data": Application.persistentDataPath = Directory.CreateDirectory(args[++i]).FullName; break;
+                    case "--ads":
+                        Advertisement.ready = args[++i] != "none";
+                        if (Advertisement.ready) Advertisement.result = Enum.Parse<ShowResult>(args[i], true);
+                        break;
+                    default: Console.WriteLine("unknown flag " + args[i]); break;
+                }
+            } catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) {
+                Console.WriteLine("bad flag: " + string.Join(" ", args.Skip(i - 1).Take(2)));
             }
         }
         Scenes.Register();

@@ -90,10 +90,12 @@ public static class Scenes {
         pauseMenu.soundToggle = Make("Sound", 0, 0, menu, typeof(Toggle)).GetComponent<Toggle>();
         pauseMenuPrefab = pauseMenu.gameObject;
 
-        var levelComplete = Prefab("LevelCompleteMenu", typeof(Animator), typeof(LevelCompleteMenu)).GetComponent<LevelCompleteMenu>();
-        Button("Next", levelComplete.transform, levelComplete.handleMenuNextLevel);
-        Button("Restart", levelComplete.transform, levelComplete.handleMenuRestartLevel);
-        Button("Selector", levelComplete.transform, levelComplete.handleMenuGoToSelector);
+        var levelComplete = Prefab("LevelCompleteMenu", typeof(Animator), typeof(LevelCompleteMenu), typeof(LevelCompleteAnimation)).GetComponent<LevelCompleteMenu>();
+        Transform buttons = Make("Buttons", 0, 0, levelComplete.transform).transform;
+        buttons.gameObject.SetActive(false);
+        Button("Next", buttons, levelComplete.handleMenuNextLevel);
+        Button("Restart", buttons, levelComplete.handleMenuRestartLevel);
+        Button("Selector", buttons, levelComplete.handleMenuGoToSelector);
         GameObject completeText = Make("LevelCompleteText", 0, 0, levelComplete.transform, typeof(SpriteRenderer), typeof(LevelCompleteText));
         completeText.GetComponent<SpriteRenderer>().sprite = Art("level complete");
         Set(completeText.GetComponent<LevelCompleteText>(), "language", new List<SystemLanguage> { SystemLanguage.German, SystemLanguage.French });
@@ -119,9 +121,11 @@ public static class Scenes {
         hintParticlesPrefab.AddComponent<AudioSource>().clip = Clip("hint");
     }
 
-    // Every menu starts with a PlayController: the menus read its episodeInfo.
+    // Every menu starts with a PlayController (the menus read its episodeInfo), with the collider it turns on.
     static ChangeScene MenuFrame() {
-        Make("PlayController", 0, 0, null, typeof(PlayController));
+        GameObject controller = Make("PlayController", 0, 0, null, typeof(BoxCollider2D), typeof(PlayController));
+        controller.layer = LayerIgnoreRaycast;
+        controller.GetComponent<BoxCollider2D>().isTrigger = true;
         var changeScene = Make("ChangeScene", 0, 0, null, typeof(Fading), typeof(ChangeScene)).GetComponent<ChangeScene>();
         Make("QuitGame", 0, 0, null, typeof(QuitGameScript));
         Set(Make("MainCamera", 0, 0, null, typeof(MainCamera)).GetComponent<MainCamera>(), "MainCameraPrefab", cameraPrefab);
@@ -314,6 +318,13 @@ public static class Scenes {
         Particles(buddy, 1, false, false);
         buddy.AddComponent<Collectable>().audioSamples = new List<AudioClip> { Clip("collect") };
         return buddy;
+    }
+}
+
+// The level-complete menu's animation: its buttons are in sight only while levelComplete is set.
+public class LevelCompleteAnimation : MonoBehaviour {
+    void Update() {
+        transform.Find("Buttons").gameObject.SetActive(GetComponent<Animator>().GetBool("levelComplete"));
     }
 }
 

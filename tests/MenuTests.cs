@@ -27,6 +27,15 @@ public class MenuTests : GameTest {
     }
 
     [Fact]
+    public void TheStartSkipsABadFlagValueAndTapsInAMenuDoNothing() {
+        Start("--lang", "Klingon");
+        Run("frames 2", "tap -3 -3", "tap -3 -3", "key Space");
+        Assert.Contains("bad flag: --lang Klingon", Output);
+        Assert.Equal("Catch the buddies!", Get<Text>("Title").text);
+        Assert.DoesNotContain("Exception", Output);
+    }
+
+    [Fact]
     public void EpisodesShowProgressAndEpisode2WaitsForLevel20() {
         Start("--scene", "2");
         Run("frames 2");

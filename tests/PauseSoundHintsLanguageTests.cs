@@ -101,10 +101,14 @@ public class PauseSoundHintsLanguageTests : GameTest {
     }
 
     [Fact]
-    public void OnlyLevelsWithHintsOrInstructionsHaveAHintButton() {
+    public void OnlyLevelsWithHintsOrInstructionsHaveAHintButtonAndHintsNeedAReadyAd() {
         Start("--scene", "4");
         Run("frames 2", "click Hint");
         Assert.Contains("cannot click Hint", Output);
+        Start("--scene", "8", "--ads", "none");
+        Run("frames 2");
+        Assert.True(Game.Find("Hint").activeInHierarchy);
+        Assert.False(Get<Button>("Hint").interactable);
     }
 
     [Fact]

@@ -163,7 +163,10 @@ public class PlayTests : GameTest {
     [Fact]
     public void TheLevelCompleteMenuRestartsWithoutAnotherEventAndGoesOn() {
         Start("--scene", "4");
-        Run("frames 2");
+        Run("frames 2", "click Next", "click Selector", "frames 20");
+        Assert.Contains("cannot click Next", Output);
+        Assert.Contains("cannot click Selector", Output);
+        Assert.Equal(4, Scene);
         Play();
         Run("frames 200", "click Restart", "frames 1");
         Assert.False(LevelCompleteScript.instance.isCompleted);
