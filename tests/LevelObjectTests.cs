@@ -140,7 +140,6 @@ public class LevelObjectTests : GameTest {
         Assert.Equal(4, Scene);
         Assert.Single(Object.FindObjectsOfType<Camera>());
         Assert.Single(Object.FindObjectsOfType<DoubleAudioSource>());
-        Assert.Contains("ScaleCamera", Camera.main.GetComponents<MonoBehaviour>().Select(m => m.GetType().Name));
     }
 
     [Fact]
@@ -154,6 +153,32 @@ public class LevelObjectTests : GameTest {
         Assert.Equal(-10, Get<SpriteRenderer>("Background").sortingOrder);
         Get<OffsetScroller>("Background").enabled = false;
         Assert.Equal(Vector2.zero, material.GetTextureOffset("_MainTex"));
+    }
+
+    [Fact]
+    public void MusicPlaysOnInAnEpisodeAndCrossFadesToTheNext() {
+        PlayerData.setSetting(PlayerData.SETTING_APP_RATED, true);
+        Start("--scene", "4");
+        Run("frames 2", "send ChangeScene ChangeToNextScene", "frames 20");
+        Assert.Equal(5, Scene);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(Output, "sound Episode 1 music"));
+
+        Start("--scene", "20");
+        Run("frames 2");
+        Play();
+        Run("frames 200", "click Next", "frames 60");
+        Assert.Equal(21, Scene);
+        AudioSource[] music = Game.Find("Game Music").GetComponents<AudioSource>();
+        AudioSource episode1 = music.Single(s => s.clip.name == "Episode 1 music"), episode2 = music.Single(s => s.clip.name == "Episode 2 music");
+        Assert.True(episode1.isPlaying && episode2.isPlaying);
+        Assert.InRange(episode1.volume, 0.1f, 0.6f);
+        Assert.InRange(episode2.volume, 0.1f, 0.6f);
+        Run("frames 100");
+        Assert.False(episode1.isPlaying);
+        Assert.Equal(0.7f, episode2.volume, 3);
+        Object.Instantiate(Resources.Load("Game Music"));
+        Run("frames 1");
+        Assert.Single(Object.FindObjectsOfType<DoubleAudioSource>());
     }
 
     [Fact]

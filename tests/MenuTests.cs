@@ -131,5 +131,6 @@ public class MenuTests : GameTest {
         Run("frames 200", "click Selector", "frames 20");
         Assert.Equal(3, Scene);
         Assert.Null(Game.Find("PauseMenu(Clone)"));
+        Assert.False(Get<Animator>("LevelCompleteMenu(Clone)").GetBool("levelComplete"));
     }
 }

@@ -102,9 +102,12 @@ public class PlayTests : GameTest {
         Start("--scene", "5");
         Run("frames 2");
         Play();
-        Run("frames 30");
-        Assert.True(Get<Animator>("Enemy").GetBool("isCollected"));
-        Play();
+        Run("frames 55");
+        Assert.True(Get<Ball>("Ball").completed);
+        Assert.True(Get<ParticleSystem>("Shine").isPlaying);
+        Run("key Space");
+        Assert.False(Get<Ball>("Ball").completed);
+        Assert.False(Get<ParticleSystem>("Shine").isPlaying);
         Run("frames 20", "move Enemy 0 -4.5");
         Play();
         Run("frames 300");
@@ -176,8 +179,12 @@ public class PlayTests : GameTest {
         Run("frames 200");
         Assert.True(LevelCompleteScript.instance.isCompleted);
         Assert.Single(Regex.Matches(Output, "analytics levelComplete"));
+        PauseMenu pauseMenu = PersistentLevelObjects.pauseMenu;
         Run("click Next", "frames 20");
         Assert.Equal(5, Scene);
+        Assert.Same(pauseMenu, PersistentLevelObjects.pauseMenu);
+        Assert.False(Get<Animator>("LevelCompleteMenu(Clone)").GetBool("levelComplete"));
+        Assert.Equal("No menu", Get<Animator>("LevelCompleteMenu(Clone)").state);
     }
 
     static void CompleteAndGoOn() {
@@ -196,6 +203,8 @@ public class PlayTests : GameTest {
         Assert.Null(Game.Find("RateAfterEpisode(Clone)"));
         Assert.Contains("analytics rateDialogShown level=1-17 rated=False", Output);
         Assert.Equal(21, Scene);
+        CompleteAndGoOn();
+        Assert.Equal(22, Scene);
     }
 
     [Fact]
