@@ -121,11 +121,17 @@ public static class Scenes {
         hintParticlesPrefab.AddComponent<AudioSource>().clip = Clip("hint");
     }
 
-    // Every menu starts with a PlayController (the menus read its episodeInfo), with the collider it turns on.
-    static ChangeScene MenuFrame() {
-        GameObject controller = Make("PlayController", 0, 0, null, typeof(BoxCollider2D), typeof(PlayController));
+    // A PlayController with the collider that it turns on and off: a trigger that no raycast meets.
+    static GameObject Controller(params Type[] before) {
+        GameObject controller = Make("PlayController", 0, 0, null, before.Append(typeof(BoxCollider2D)).Append(typeof(PlayController)).ToArray());
         controller.layer = LayerIgnoreRaycast;
         controller.GetComponent<BoxCollider2D>().isTrigger = true;
+        return controller;
+    }
+
+    // Every menu starts with a PlayController: the menus read its episodeInfo.
+    static ChangeScene MenuFrame() {
+        Controller();
         var changeScene = Make("ChangeScene", 0, 0, null, typeof(Fading), typeof(ChangeScene)).GetComponent<ChangeScene>();
         Make("QuitGame", 0, 0, null, typeof(QuitGameScript));
         Set(Make("MainCamera", 0, 0, null, typeof(MainCamera)).GetComponent<MainCamera>(), "MainCameraPrefab", cameraPrefab);
@@ -187,11 +193,9 @@ public static class Scenes {
         Set(persistent, "AudioManagerPrefab", audioManagerPrefab);
         Set(persistent, "dialogManagerPrefab", dialogManagerPrefab);
 
-        GameObject controller = Make("PlayController", 0, 0, null, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(PlayController));
-        controller.layer = LayerIgnoreRaycast;
+        GameObject controller = Controller(typeof(SpriteRenderer));
         controller.GetComponent<SpriteRenderer>().sprite = Art("level background", 10.8f, 19.2f);
         controller.GetComponent<BoxCollider2D>().size = new Vector2(10.8f, 19.2f);
-        controller.GetComponent<BoxCollider2D>().isTrigger = true;
         Make("LevelCompleteScript", 0, 0, null, typeof(LevelCompleteScript)).GetComponent<LevelCompleteScript>().showRateDialog = index == 10;
         Make("ChangeScene", 0, 0, null, typeof(Fading), typeof(ChangeScene));
         Make("QuitGame", 0, 0, null, typeof(QuitGameScript));
