@@ -1,7 +1,8 @@
 // Stand-in for Unity's 2D physics (Box2D), kept plain: bodies fall and move by their velocity, area
 // effectors push, overlapping world bounds give Enter / Stay / Exit messages where Unity makes
 // contacts (one body Dynamic, or Kinematic with full contacts), and a Dynamic body
-// that overlaps a solid collider goes back to where it was (it rests, no bounce).
+// that overlaps a solid collider goes back to where it was (it rests, no bounce), plus what a
+// moved body under it moved (it rides along).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -134,8 +135,8 @@ namespace UnityEngine {
 
             foreach (var (a, b) in now.Values)
                 if (a.enabled && b.enabled && !a.isTrigger && !b.isTrigger) {
-                    Rest(a.attachedRigidbody);
-                    Rest(b.attachedRigidbody);
+                    Rest(a.attachedRigidbody, b.attachedRigidbody);
+                    Rest(b.attachedRigidbody, a.attachedRigidbody);
                 }
         }
 
@@ -144,9 +145,11 @@ namespace UnityEngine {
         static bool Touches(Rigidbody2D body) => body != null && (body.bodyType == RigidbodyType2D.Dynamic
             || body.bodyType == RigidbodyType2D.Kinematic && body.useFullKinematicContacts);
 
-        static void Rest(Rigidbody2D body) {
+        // Back to where the body was, carried along by the move of a body that does not fall (MovePosition).
+        static void Rest(Rigidbody2D body, Rigidbody2D other) {
             if (body == null || body.bodyType != RigidbodyType2D.Dynamic) return;
             body.transform.position = body.before;
+            if (other != null && other.bodyType != RigidbodyType2D.Dynamic) body.transform.position += other.transform.position - other.before;
             body.velocity = Vector2.zero;
         }
 

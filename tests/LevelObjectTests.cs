@@ -86,9 +86,17 @@ public class LevelObjectTests : GameTest {
     }
 
     [Fact]
-    public void TheMovingPlatformSwingsBetweenItsEnds() {
+    public void TheMovingPlatformSwingsBetweenItsEndsCarryingABallOnIt() {
         Start("--scene", "7");
-        float[] heights = Enumerable.Range(0, 120).Select(_ => { Run("frames 1"); return Game.Find("Mover").transform.position.y; }).ToArray();
+        Run("frames 2", "move Ball 3.5 0");
+        Play();
+        Run("frames 25");
+        Transform mover = Game.Find("Mover").transform, ball = Game.Find("Ball").transform;
+        float[] heights = Enumerable.Range(0, 120).Select(_ => {
+            Run("frames 1");
+            Assert.InRange(ball.position.y - mover.position.y, 0.4f, 1.2f);
+            return mover.position.y;
+        }).ToArray();
         Assert.Equal(-5, heights.Min(), 1);
         Assert.Equal(-2, heights.Max(), 1);
     }
