@@ -89,7 +89,7 @@ public class EnemyEyeFollow : MonoBehaviour {
             return;
         }
         // Vector2.Angle returns only 0..180, so the sign from y gives the full -180..180.
-        float sign = (lookAtPosition.y < originalWorldSpace.y) ? -1.0f : 1.0f;
+        float sign = (difference.y < 0) ? -1.0f : 1.0f;
 
         float angle = Vector2.Angle(Vector2.right, difference) * sign;
 

@@ -14,11 +14,12 @@ public class Fading : MonoBehaviour {
 	
 	/// <summary>
 	/// fadeSpeed is the duration in seconds of a full fade: with 0.8, alpha goes from 1 to 0 in 0.8
-	/// s. OnGUI can run more than once per frame, and each call advances alpha.
+	/// s. OnGUI runs for each GUI event, so alpha advances only on the frame's Repaint.
 	/// </summary>
 	void OnGUI() {
         //Fade the level in or out depending on the fade direction
-        alpha += fadeDir * (Time.deltaTime / fadeSpeed);
+        if (Event.current.type == EventType.Repaint)
+            alpha += fadeDir * (Time.deltaTime / fadeSpeed);
 
 		//Force (clamp) the number between 0 and 1 because GUI.color uses alpha values between 0 and 1
 		alpha = Mathf.Clamp01(alpha);   

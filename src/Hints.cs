@@ -17,11 +17,11 @@ public class Hints : MonoBehaviour
 
     private void Start ()
     {
-        // This includes the object's own Transform, so the array is never empty and the hint
-        // button is always shown. The loop below skips that entry.
+        // This includes the object's own Transform and the hints' own children, which the loop
+        // below skips.
         Transform[] hints = transform.GetComponentsInChildren<Transform>();
 
-        if (hints.Length > 0)
+        if (hints.Length > 1)
         {
             PauseMenu menu = FindObjectOfType<PauseMenu>();
             GameObject hintButtonContainer = menu.transform.Find("HintButtonContainer").gameObject;
@@ -29,7 +29,7 @@ public class Hints : MonoBehaviour
 
             foreach (Transform current in hints)
             {
-                if ( ! current.Equals(transform))     // skip this Transform itself
+                if (current.parent == transform)     // only the hints, not this Transform or their parts
                 {
                     current.gameObject.SetActive(false);
                 }
@@ -72,7 +72,7 @@ public class Hints : MonoBehaviour
             particlesGOCopy.GetComponent<AudioSource>().Play();
 			while(particleSystem.isPlaying) {
                 // Alpha rises 0.01 per frame, and only after 1.5 s of particle time. From 0 to 1
-                // this takes 100 frames, and it stops wherever it is when the particles end.
+                // this takes 100 frames; when the particles end, the hint gets its full alpha.
                 if (color.a < originalAlpha && particleSystem.time > 1.5f)
                 {
                     color.a += 0.01f;
@@ -80,6 +80,8 @@ public class Hints : MonoBehaviour
                 }
                 yield return null;
             }
+            color.a = originalAlpha;
+            nextHintSprite.color = color;
             Destroy(particlesGOCopy);
         }
 

@@ -174,6 +174,7 @@ public class PauseMenu : MonoBehaviour
 			showingAdd = true;
 			lostFocusDuringAdd = false;
 			setPaused (true);
+			_pauseStartTime = Time.unscaledTime;
 			FadeScreen.instance.fadeToFullBlack ();
 			StartCoroutine (waitAndShowAdd());
 

@@ -131,7 +131,7 @@ public class PlayController : MonoBehaviour {
   }
  
   void Update() {
-    for (int i = 0, touchCount = Input.touchCount; i < touchCount; i++) {
+    for (int i = 0, touchCount = Mathf.Min(Input.touchCount, grabbed.Length); i < touchCount; i++) {
       Touch touch = Input.GetTouch(i);
       Vector3 worldPoint = Camera.main.ScreenToWorldPoint(touch.position);
       Vector2 touchPos = Vector2.zero;

@@ -101,10 +101,14 @@ public static class PlayerData {
   private static object loadFile(string  fileName) {
     if (File.Exists(Application.persistentDataPath + '/' + fileName)) {
       BinaryFormatter bf = new BinaryFormatter();
-      FileStream file = File.Open(Application.persistentDataPath + '/' + fileName, FileMode.Open);
-
-      object data = bf.Deserialize(file);
-      file.Close();
+      object data;
+      using (FileStream file = File.Open(Application.persistentDataPath + '/' + fileName, FileMode.Open)) {
+        try {
+          data = bf.Deserialize(file);
+        } catch (System.Runtime.Serialization.SerializationException) {
+          return null; // read as no file, so the next save replaces it
+        }
+      }
       if (data != null) {
         return data;
       }

@@ -29,7 +29,7 @@ public class SceneMusic : MonoBehaviour {
     }
 
     if (musicTrack != null) {
-      doubleAudioSource.CrossFade(musicTrack, 0.7f, 4f, 0f);
+      doubleAudioSource.CrossFade(musicTrack, volume, 4f, 0f);
     }
   }
 }

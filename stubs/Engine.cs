@@ -86,7 +86,10 @@ namespace UnityEngine {
                     Send(invoke.owner, invoke.method);
                 }
             }
-            Each("OnGUI");
+            foreach (EventType type in new[] { EventType.Layout, EventType.Repaint }) {
+                Event.current.type = type;
+                Each("OnGUI");
+            }
             RunCoroutines(true);
             foreach (var d in doomed.Where(d => d.at <= Time.time).ToList()) {
                 doomed.Remove(d);

@@ -143,6 +143,7 @@ namespace UnityEngine {
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0, 1);
+        public static int Min(int a, int b) => Math.Min(a, b);
         public static float Repeat(float t, float length) => t - (float)Math.Floor(t / length) * length;
     }
 

@@ -67,6 +67,14 @@ namespace UnityEngine {
         public static void DrawTexture(Rect position, Texture image) { }
     }
 
+    // OnGUI runs once for each event: every frame has a Layout and a Repaint.
+    public enum EventType { Layout, Repaint }
+
+    public class Event {
+        public static Event current = new Event();
+        public EventType type;
+    }
+
     public class Animator : Behaviour {
         public Dictionary<string, object> parameters = new Dictionary<string, object>();
         public string state;
