@@ -86,6 +86,6 @@ public class EpisodeSelector : MonoBehaviour
 		// The selection is stored before the scene change so the next scene reads this episode
 		// instead of deriving one from its build index.
 		PlayController.episodeInfo.setSelectedSection (section.name);
-		FindObjectOfType<ChangeScene>().ChangeToScene(3);
+		FindObjectOfType<ChangeScene>().ChangeToScene(Constants.SCENE_LEVEL_SELECTOR);
     }
 }

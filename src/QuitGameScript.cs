@@ -18,11 +18,11 @@ public class QuitGameScript : MonoBehaviour {
         } else {
           pauseMenu.GoToMenu ();
         }
-      } else if (SceneManager.GetActiveScene().buildIndex == 1) {
+      } else if (SceneManager.GetActiveScene().buildIndex == Constants.SCENE_LANDING_PAGE) {
         Application.Quit();
       } else {
         ChangeScene c = FindObjectOfType<ChangeScene>();
-        c.ChangeToScene(1);
+        c.ChangeToScene(Constants.SCENE_LANDING_PAGE);
       }
     }
   }
