@@ -8,7 +8,7 @@ public class DebugLanguage : MonoBehaviour
 		// Outside development builds the control removes itself before the dropdown is wired.
 		if (!Debug.isDebugBuild)
 		{
-			Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 		else
 		{
@@ -16,7 +16,7 @@ public class DebugLanguage : MonoBehaviour
 			dropdown.OnSelectionChanged += delegate(int value)
 			{
 				DropDownListItem dropDownListItem = dropdown.Items[value];
-				LocalizedText[] array = Object.FindObjectsOfType<LocalizedText>();
+				LocalizedText[] array = FindObjectsOfType<LocalizedText>();
 				if (LocalizationManager.instance == null)
 				{
 					GameObject obj = new GameObject();
@@ -24,7 +24,7 @@ public class DebugLanguage : MonoBehaviour
 				}
 				// Item IDs must name a SystemLanguage member exactly, or Enum.Parse throws and the
 				// reload and refresh are skipped.
-				LocalizationManager.sysLang = (SystemLanguage)global::System.Enum.Parse(typeof(SystemLanguage), dropDownListItem.ID);
+				LocalizationManager.sysLang = (SystemLanguage)System.Enum.Parse(typeof(SystemLanguage), dropDownListItem.ID);
 				LocalizationManager.instance.LoadLocalizedText();
 				LocalizedText[] array2 = array;
 				foreach (LocalizedText localizedText in array2)

@@ -30,7 +30,7 @@ public class EnemyEyeFollow : MonoBehaviour {
 
         // Fixed at Start, so later movement of the enemy does not change the point that directions
         // are measured from.
-        locationInWorldSpace = (Vector2)eyeBall.transform.position;
+        locationInWorldSpace = eyeBall.transform.position;
         locationInWorldSpace.x += EYEBALL_RADIUS;
 
         PlayController controller = FindObjectOfType<PlayController>();

@@ -76,7 +76,7 @@ public class EpisodeSelector : MonoBehaviour
         float newHeight = maxRect.width;
         // maxRect was read before resizing, so the full bar width is the 100% reference: 3 of 10
         // levels on a 200-wide bar gives 60.
-        float newWidth = ((float)beatedInEpisode/(float)totalLvlsInEpisode)*maxRect.width;
+        float newWidth = ((float)beatedInEpisode/totalLvlsInEpisode)*maxRect.width;
 
         progressRect.sizeDelta = new Vector2(newWidth, maxRect.height);
     }

@@ -24,7 +24,7 @@ public class MainCamera : MonoBehaviour
 			mainCamera = GameObject.FindGameObjectWithTag ("MainCamera");
 			if (!mainCamera) 
 			{
-				mainCamera = Instantiate(MainCameraPrefab) as GameObject;
+				mainCamera = Instantiate(MainCameraPrefab);
 			}
 		}
 			

@@ -30,7 +30,7 @@ public class PersistentLevelObjects : MonoBehaviour
         // Unity's null check on the static also catches a destroyed object.
         if (!levelCompleteMenu)
         {
-            GameObject gameObject = Instantiate(levelCompleteMenuPrefab) as GameObject;
+            GameObject gameObject = Instantiate(levelCompleteMenuPrefab);
             DontDestroyOnLoad(gameObject);
             levelCompleteMenu = gameObject.GetComponent<LevelCompleteMenu>();
         }
@@ -39,7 +39,7 @@ public class PersistentLevelObjects : MonoBehaviour
 
         if (!pauseMenu)
         {
-            GameObject gameObject = Instantiate(pauseMenuPrefab) as GameObject;
+            GameObject gameObject = Instantiate(pauseMenuPrefab);
             DontDestroyOnLoad(gameObject);
             pauseMenu = gameObject.GetComponent<PauseMenu>();
         }
@@ -53,14 +53,14 @@ public class PersistentLevelObjects : MonoBehaviour
 		
 		if (!audioManager)
 		{
-			GameObject gameObject = Instantiate (AudioManagerPrefab) as GameObject;
+			GameObject gameObject = Instantiate (AudioManagerPrefab);
 			DontDestroyOnLoad (gameObject);
 			audioManager = gameObject.GetComponent<AudioManager> ();
 		}
 
 		if (!dialogManager)
 		{
-			GameObject gameObject = Instantiate (dialogManagerPrefab) as GameObject;
+			GameObject gameObject = Instantiate (dialogManagerPrefab);
 			DontDestroyOnLoad (gameObject);
 			dialogManager = gameObject.GetComponent<DialogManager> ();
 		}

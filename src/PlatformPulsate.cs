@@ -50,7 +50,7 @@ public class PlatformPulsate : MonoBehaviour
 			sinPos = Mathf.PI/2;
 			foreach (ContactPoint2D contact in collision.contacts) 
 			{
-				GameObject sparkles = Instantiate (sparklesPrefab, contact.point, Quaternion.identity) as GameObject;
+				GameObject sparkles = Instantiate (sparklesPrefab, contact.point, Quaternion.identity);
 				sparkles.GetComponent<ParticleSystem> ().Play ();
 				// Each contact spawns sparkles that are destroyed after half a second.
 				Destroy (sparkles , 0.5f);

@@ -78,7 +78,7 @@ public class PlayController : MonoBehaviour {
       Vector3 levelSize = GetComponent<SpriteRenderer>().bounds.size;
 
       float aspectRatioBoundsWidth = 0.5625f;
-      float aspectRatioScreen = (float)Screen.height / (float)Screen.width;
+      float aspectRatioScreen = (float)Screen.height / Screen.width;
       float aspectRationDiff = aspectRatioBoundsWidth / aspectRatioScreen;
       float scaleSizeToScreen = (aspectRationDiff > 1 ? aspectRationDiff : 1);
       float camSize = scaleSizeToScreen * levelSize.x * aspectRatioScreen * 0.5f;
