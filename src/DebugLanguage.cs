@@ -16,7 +16,7 @@ public class DebugLanguage : MonoBehaviour
 			dropdown.OnSelectionChanged += delegate(int value)
 			{
 				DropDownListItem dropDownListItem = dropdown.Items[value];
-				LocalizedText[] array = FindObjectsOfType<LocalizedText>();
+				LocalizedText[] localizedTexts = FindObjectsOfType<LocalizedText>();
 				if (LocalizationManager.instance == null)
 				{
 					GameObject obj = new GameObject();
@@ -26,8 +26,7 @@ public class DebugLanguage : MonoBehaviour
 				// reload and refresh are skipped.
 				LocalizationManager.sysLang = (SystemLanguage)System.Enum.Parse(typeof(SystemLanguage), dropDownListItem.ID);
 				LocalizationManager.instance.LoadLocalizedText();
-				LocalizedText[] array2 = array;
-				foreach (LocalizedText localizedText in array2)
+				foreach (LocalizedText localizedText in localizedTexts)
 				{
 					localizedText.setLocalizedText();
 				}

@@ -17,8 +17,7 @@ public class Destructable : MonoBehaviour {
         remainingCount = hitCount;
         // With hitCount 5, each hit removes 0.2 alpha, so four hits leave alpha 0.2 and the fifth
         // hit hides the object.
-        float fraction = 1f / hitCount;
-        subtractPerHit = fraction;
+        subtractPerHit = 1f / hitCount;
 
         PlayController controller = FindObjectOfType<PlayController>();
         // A non-resettable object stays broken when play stops.

@@ -73,7 +73,6 @@ public class EpisodeSelector : MonoBehaviour
         percentText.text = (100 * beatedInEpisode / totalLvlsInEpisode) + "%";
         cagedCountText.text = (beatedInEpisode+"/"+totalLvlsInEpisode);
 
-        float newHeight = maxRect.width;
         // maxRect was read before resizing, so the full bar width is the 100% reference: 3 of 10
         // levels on a 200-wide bar gives 60.
         float newWidth = ((float)beatedInEpisode/totalLvlsInEpisode)*maxRect.width;

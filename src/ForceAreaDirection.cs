@@ -44,7 +44,6 @@ public class ForceAreaDirection : MonoBehaviour {
 
 		if(hit)
 		{
-			var distance = hit.distance;
 			transform.localScale = new Vector2(transform.localScale.x, hit.distance);
 			// The centre sits half the hit distance out plus 0.7: a hit at 4 gives scale 4 at y
 			// 2.7.

@@ -136,8 +136,7 @@ public class LevelCompleteScript : MonoBehaviour
                 // FindObjectsOfType returns them.
                 foreach (var draggable in draggables)
                 {
-                    var curSolution = solution;
-                    solution = curSolution + draggable.name + ":" + draggable.transform.position + ";";
+                    solution += draggable.name + ":" + draggable.transform.position + ";";
                 }
 
                 param.Add("solution", solution);

@@ -134,9 +134,8 @@ public class PlayController : MonoBehaviour {
     for (int i = 0, touchCount = Mathf.Min(Input.touchCount, grabbed.Length); i < touchCount; i++) {
       Touch touch = Input.GetTouch(i);
       Vector3 worldPoint = Camera.main.ScreenToWorldPoint(touch.position);
-      Vector2 touchPos = Vector2.zero;
       
-      RaycastHit2D hit = Physics2D.Raycast(worldPoint, touchPos, Mathf.Infinity, LayerMask);
+      RaycastHit2D hit = Physics2D.Raycast(worldPoint, Vector2.zero, Mathf.Infinity, LayerMask);
       
       if (touch.phase == TouchPhase.Began) {
         Collider2D collider = hit.collider;
