@@ -36,7 +36,7 @@ public class CollisionObserver : MonoBehaviour {
     }
 
     protected void OnCollisionEnter2D(Collision2D coll) {
-        if (!matcherLayerMask(coll.gameObject.layer)) {
+        if (!matchesLayerMask(coll.gameObject.layer)) {
             return;
         }
 
@@ -44,7 +44,7 @@ public class CollisionObserver : MonoBehaviour {
         reportCollideStatus(coll.collider);
     }
 
-    private bool matcherLayerMask(int layer) {
+    private bool matchesLayerMask(int layer) {
         // A mask of 0 matches every layer.
         if(layerMask.value > 0) {
             // Matches when the layer's bit is already in the mask. For example, mask 0b100 matches
@@ -59,7 +59,7 @@ public class CollisionObserver : MonoBehaviour {
     }
 
     protected void OnCollisionExit2D(Collision2D coll) {
-        if (!matcherLayerMask(coll.gameObject.layer)) {
+        if (!matchesLayerMask(coll.gameObject.layer)) {
             return;
         }
 
@@ -68,7 +68,7 @@ public class CollisionObserver : MonoBehaviour {
     }
 
     protected void OnTriggerEnter2D(Collider2D coll) {
-        if (!matcherLayerMask(coll.gameObject.layer)) {
+        if (!matchesLayerMask(coll.gameObject.layer)) {
             return;
         }
 
@@ -78,7 +78,7 @@ public class CollisionObserver : MonoBehaviour {
 
     // There is a strange issue with ball on wierd angled dest. ground where Enter does not get triggered using BoxCollider but OnTriggerStay does
     protected void OnTriggerStay2D(Collider2D coll) {
-        if (!matcherLayerMask(coll.gameObject.layer)) {
+        if (!matchesLayerMask(coll.gameObject.layer)) {
             return;
         }
 
@@ -90,7 +90,7 @@ public class CollisionObserver : MonoBehaviour {
     }
 
     protected void OnTriggerExit2D(Collider2D coll) {
-        if (!matcherLayerMask(coll.gameObject.layer)) {
+        if (!matchesLayerMask(coll.gameObject.layer)) {
             return;
         }
 

@@ -24,7 +24,7 @@ public class PauseMenu : MonoBehaviour
 	private bool showingAdd = false;
 	private bool lostFocusDuringAdd = false;
 	private InstructionsVideo instructions;
-	private UnityAction<Scene, LoadSceneMode> dele;
+	private UnityAction<Scene, LoadSceneMode> onSceneLoaded;
 
 	public static bool isPaused()
 	{
@@ -70,12 +70,12 @@ public class PauseMenu : MonoBehaviour
 			});
 
 		// Kept in a field so the same delegate can be removed in OnDisable.
-		dele = (Scene scene, LoadSceneMode mode) =>
+		onSceneLoaded = (Scene scene, LoadSceneMode mode) =>
 		{
 			enableDisableHintsButton();
 			_hintsWatched = 0;
 		};
-		SceneManager.sceneLoaded += dele;
+		SceneManager.sceneLoaded += onSceneLoaded;
 	}
 
 	private void enableDisableHintsButton()
@@ -156,7 +156,7 @@ public class PauseMenu : MonoBehaviour
 
 	void OnDisable()
 	{
-		SceneManager.sceneLoaded -= dele;
+		SceneManager.sceneLoaded -= onSceneLoaded;
 	}
 		
 	public void ShowRewardedAd()

@@ -18,7 +18,7 @@ public class PlayController : MonoBehaviour {
   private EnemyEyeFollow[] enemyEyes;
   private List<Delegate> listeners = new List<Delegate>();
   private Draggable[] grabbed = new Draggable[5];
-  private int LayerMask = 1 << 17 | 1 << 20;
+  private int touchLayerMask = 1 << 17 | 1 << 20;
   private int _userAttemptsCount;
   private float _levelStartTime;
   private float _hintLastProposed;
@@ -135,7 +135,7 @@ public class PlayController : MonoBehaviour {
       Touch touch = Input.GetTouch(i);
       Vector3 worldPoint = Camera.main.ScreenToWorldPoint(touch.position);
       
-      RaycastHit2D hit = Physics2D.Raycast(worldPoint, Vector2.zero, Mathf.Infinity, LayerMask);
+      RaycastHit2D hit = Physics2D.Raycast(worldPoint, Vector2.zero, Mathf.Infinity, touchLayerMask);
       
       if (touch.phase == TouchPhase.Began) {
         Collider2D collider = hit.collider;

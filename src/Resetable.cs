@@ -26,10 +26,10 @@ public class Resetable : MonoBehaviour {
   }
   
   void reset() {
-    StartCoroutine(resett());
+    StartCoroutine(resetCoroutine());
   }
 
-  IEnumerator resett() {
+  IEnumerator resetCoroutine() {
     if (resetAfterFrame) {
       yield return new WaitForEndOfFrame();
     }
